@@ -1,0 +1,204 @@
+using Autodesk.Revit.UI;
+using System;
+using System.IO.Compression;
+using System.Net;
+using System.Text;
+using System.Windows;
+using System.Windows.Forms;
+
+
+    namespace ZalraRel.Commands.App.UI
+{
+    public static class TemplateLoader
+    {
+         private static string ftpWay = "https://plugins.example/cabletray/files/revit_templates/Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip";
+         private static string localPath = "C:\\Users\\" + ZalraRel.App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + ZalraRel.App.revitversion + "\\VELVEREN_Cable_Tray\\";
+         private static string ftpWay2 = "https://plugins.example/cabletray/structures/documents/excels/LookUpTables.zip";
+         private static string excelpath = "C:\\Users\\" + ZalraRel.App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + ZalraRel.App.revitversion + "\\VELVEREN_Cable_Tray\\Excel\\";
+         private static string firstPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Autodesk\\Revit\\Addins\\" + ZalraRel.App.revitversion + "\\VELVEREN_Cable_Tray\\";
+
+        private static WebRequest request = null;
+        public static void Load()
+        {
+            if (!System.IO.Directory.Exists(firstPath))
+            {
+                System.IO.Directory.CreateDirectory(firstPath);
+            }
+
+
+            if (!System.IO.Directory.Exists(firstPath + "\\Excel\\"))
+            {
+                System.IO.Directory.CreateDirectory(firstPath + "\\Excel\\");
+            }
+
+
+
+            if (System.IO.File.Exists(firstPath + "\\parameterSS.txt"))
+            {
+                System.IO.File.Delete(firstPath + "\\parameterSS.txt");
+            }
+     
+
+            CheckTemplate();
+        }
+
+        private static void CheckTemplate()
+        {
+            try 
+            {
+                if (!System.IO.File.Exists(excelpath + "LookUpTables.zip"))
+                {
+                    ClearDirectory(excelpath);
+                    DownladExcels(ftpWay2, excelpath);
+                }
+
+                if (!System.IO.File.Exists(localPath + "Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip"))
+                {
+                    DownladTemplate(ftpWay, localPath, ZalraRel.App.revitversion);
+                }
+
+                CheckNewTemplate();
+            }
+            catch
+            {
+                
+            }
+        }
+
+        private static void CheckNewTemplate()
+        {
+            try
+            {
+                request = WebRequest.Create(ftpWay);
+                request.Credentials = CredentialCache.DefaultCredentials;
+                request.Timeout = 2000;
+                DateTime lastModificationDate = ((HttpWebResponse)(request.GetResponse())).LastModified;
+
+                System.IO.FileInfo myFile = new System.IO.FileInfo(localPath + "Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip");
+                DateTime lastModificationDateLocal = myFile.LastWriteTime;
+
+                if (lastModificationDate > lastModificationDateLocal)
+                {
+                    System.IO.File.Delete(localPath + "Cable Trays_Template_" + ZalraRel.App.revitversion + ".rte");
+                    System.IO.File.Delete(localPath + "Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip");
+                    DownladTemplate(ftpWay, localPath, ZalraRel.App.revitversion);
+                }
+
+
+            }
+            catch
+            {
+
+
+            }
+        }
+        private static void DownladExcels(string ftpWay, string localPath)
+        {
+            WebClient r = new WebClient();
+            r.DownloadFile(ftpWay, localPath + "LookUpTables.zip");
+            r.Dispose();
+            ZipFile.ExtractToDirectory(localPath + "LookUpTables.zip", localPath);
+        }
+        private static void DownladTemplate(string ftpWay, string localPath, string revitVersion)
+        {
+            WebClient r = new WebClient();
+            r.DownloadFile(ftpWay, localPath + "Cable Trays_Template_" + revitVersion + ".zip");
+            r.Dispose();
+            ZipFile.ExtractToDirectory(localPath + "Cable Trays_Template_" + revitVersion + ".zip", localPath);
+
+        }
+
+        private static void ClearDirectory(string directoryPath)
+        {
+            try 
+            {
+                if (System.IO.Directory.Exists(directoryPath))
+                {
+                    // Delete all files in folder
+                    foreach (string file in System.IO.Directory.GetFiles(directoryPath))
+                    {
+                        System.IO.File.Delete(file);
+                    }
+
+                    // Recursively delete all subfolders and their files
+                    foreach (string directory in System.IO.Directory.GetDirectories(directoryPath))
+                    {
+                        System.IO.Directory.Delete(directory, true);
+                    }
+                }
+            }
+            catch
+            {
+                
+            }
+        }
+
+    }
+    public class UserStatus
+    {
+        public static string user_email { get; set; }
+        public static string user_pass { get; set; }
+        public static string user_logined { get; set; }
+
+        public static void InitializeValuesByReading()
+        {
+
+            if (string.IsNullOrEmpty(user_email))
+            {
+                user_email = System.IO.File.ReadAllText(Commands.App.UI.Files.User_path, Encoding.UTF8);
+                ZalraRel.App.Client_Name = user_email;
+            }
+            if (string.IsNullOrEmpty(user_pass))
+            {
+                user_pass = System.IO.File.ReadAllText(Commands.App.UI.Files.Pass_path, Encoding.UTF8);
+            }
+
+            if (string.IsNullOrEmpty(user_logined))
+            {
+                user_logined = System.IO.File.ReadAllText(Commands.App.UI.Files.Login_path, Encoding.UTF8);
+            }
+
+
+        }
+
+
+        public static void SetValues(string email, string password, string islogined)
+        {
+
+            if (string.IsNullOrEmpty(user_email))
+            {
+                user_email = email;
+                ZalraRel.App.Client_Name = user_email;
+            }
+            if (string.IsNullOrEmpty(user_pass))
+            {
+                user_pass = password;
+            }
+
+            if (string.IsNullOrEmpty(user_logined))
+            {
+                user_logined = islogined;
+            }
+
+            WriteValues();
+
+
+        }
+
+        private static void WriteValues()
+        {
+            System.IO.File.WriteAllText(Commands.App.UI.Files.Login_path, user_logined);
+            System.IO.File.WriteAllText(Commands.App.UI.Files.User_path, user_email);
+            System.IO.File.WriteAllText(Commands.App.UI.Files.Pass_path, user_pass);
+        }
+
+        public static void SetEmptyAllValues()
+        {
+            user_email = String.Empty;
+            user_pass = String.Empty;
+            user_logined = String.Empty;
+        }
+
+
+    }
+}

@@ -1,0 +1,119 @@
+using Autodesk.Revit.UI;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+
+namespace ZalraRel.Commands
+{
+    class Version
+    {
+        public static string current_version { get; set; }
+        public static string latest_version { get; set; }
+        public static bool isupdatenessesary { get; set; }
+
+        private static string GetAssemblyVersion()
+        {
+            FileVersionInfo info = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
+            string version = info.ProductVersion;
+            return version;
+        }
+        public static void VersionCheck()
+        {
+            current_version = GetAssemblyVersion();
+
+            if (current_version != latest_version)
+            {
+                isupdatenessesary = true;
+            }
+            else
+            {
+                isupdatenessesary = false;
+            }
+        }
+
+        public static void HaveAOldVersionDllFilesControl()
+        {
+            string[] extensions = new string[] { "*.dll", "*.pdb", "*.xml", "*.config" };
+            try
+            {
+                var path = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\"+App.revitversion+ @"\EAE_Cable_Tray\";
+                List<string> files = new List<string>();
+                foreach (string ext in extensions)
+                {
+                    files.AddRange(Directory.GetFiles(path, ext));
+                }
+                if (files.Count() > 0)
+                {
+                    foreach (string item in files)
+                    {
+                        if (!item.Contains(current_version) && !item.Contains("MaterialSkin"))
+                        {
+                            System.IO.File.Delete(item);
+                        }
+                    }
+                }
+
+                if (System.IO.File.Exists(path + @"Version.zip"))
+                {
+                    System.IO.File.Delete(path + @"Version.zip");
+                }
+            }
+            catch (Exception ex)
+            {
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation,Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+            }
+        }
+        public static void AddinUpdate()
+        {
+            string url = @"https://downloads.example/cabletray/structures/plugin/installation_files/" + App.revitversion+ @"/VELVEREN_Cable_Tray_" + latest_version + ".addin";
+            var path = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\";
+            var filename = "VELVEREN_Cable_Tray_" + latest_version + ".addin";
+            if (System.IO.File.Exists(path + @"VELVEREN_Cable_Tray_" + current_version + ".addin"))
+            {
+                System.IO.File.Delete(path + @"VELVEREN_Cable_Tray_" + current_version + ".addin");
+            }
+            try
+            {
+                WebClient client = new WebClient();
+                client.DownloadFile(url, path + filename);
+                client.Dispose();
+            }
+            catch (Exception ex2)
+            {
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex2.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+            }
+        }
+        public static void DownloadNewVersionFiles(string fileName = "Version.zip")
+        {
+            string url = @"https://downloads.example/cabletray/structures/plugin/installation_files/" + App.revitversion+ @"/Version.zip";
+            var path = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" +App.revitversion + @"\EAE_Cable_Tray\";
+            if (System.IO.File.Exists(path + @"Version.zip"))
+            {
+                System.IO.File.Delete(path + @"Version.zip");
+            }
+            try
+            {
+                WebClient client = new WebClient();
+                client.DownloadFile(url, path + fileName);
+                client.Dispose();
+                try
+                {
+                    ZipFile.ExtractToDirectory(path + fileName, path);
+                }
+                catch
+                {
+                }
+            }
+            catch (Exception ex2)
+            {
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex2.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+            }
+        }
+
+    }
+}

@@ -1,0 +1,237 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
+using ZalraRel.Commands;
+using EAEbus.EAEall;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Media.Media3D;
+
+namespace ZalraRel.Forms
+{
+    public class EditEvent : IExternalEventHandler
+    {
+
+        UIDocument uidoc;
+        Document doc;
+        Autodesk.Revit.ApplicationServices.Application app;
+        /// <summary>
+        /// This is a scale factor, not a tray width. width / 3000 equals 1/304.8, which turns
+        /// millimetres into Revit's internal feet; for example, 100 becomes about 0.328.
+        /// </summary>
+        double width = 9.84251968503937;
+
+        IList<Reference> eleList;
+
+        Element ele;
+
+        List<FamilyInstance> news = new List<FamilyInstance>();
+        List<Element> cableList = new List<Element>();
+        List<FamilyInstance> instances = new List<FamilyInstance>();
+
+        public void Execute(UIApplication ap)
+        {
+            app = ap.Application;
+            uidoc = ap.ActiveUIDocument;
+            doc = uidoc.Document;
+            Transaction tr = new Transaction(doc, "Edit");
+
+            // Subscribed before the transaction, so reducer fittings added while sizes change are
+            // collected into news.
+            app.DocumentChanged += new EventHandler<DocumentChangedEventArgs>(OnDocumentChanged4Create);
+            tr.Start();
+
+            try
+            {
+                if (ChangeSizeToll.flag)
+                {
+                    // Single Cable Tray Element
+                    eleList = uidoc.Selection.PickObjects(ObjectType.Element);
+
+                    // Every pick must pass Helper.ElementControl. One failure, or an empty
+                    // selection, leaves kontrolJ false and shows the dialog instead.
+                    bool kontrolJ = false;
+                    for (int i = 0; i < eleList.Count(); i++)
+                    {
+                        if (Helper.ElementControl(doc.GetElement(eleList[i].ElementId)))
+                        {
+                            kontrolJ = true;
+                        }
+                        else { kontrolJ = false; break; }
+                    }
+                    if (kontrolJ)
+                    {
+                        foreach (Reference r in eleList)
+                        {
+                            Element e = doc.GetElement(r);
+                            if (e is CableTray cable)
+                            {
+                                kontrol(doc, cable, ChangeSizeToll.height, ChangeSizeToll.width, ChangeSizeToll.tickhness);
+                            }
+                            else if (e is FamilyInstance instance1)
+                            {
+                                kontrol(doc, instance1, ChangeSizeToll.height, ChangeSizeToll.width, ChangeSizeToll.tickhness);
+                            }
+                        }
+                    }
+                    else { LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), Language.Query("Please Select an Element which created by the VELVEREN Cable Tray PlugIn!"), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc.")); }
+                }
+                else
+                {
+                    // Whole Cable Tray Line
+                    ele = doc.GetElement(uidoc.Selection.PickObject(ObjectType.Element));
+                    if (Helper.ElementControl(ele))
+                    {
+                        // A line is every cable tray whose "kontrol" string equals the picked
+                        // element's.
+                        foreach (Element a in new FilteredElementCollector(doc).OfClass(typeof(CableTray)).Where(a => a.LookupParameter("kontrol").AsString() == ele.LookupParameter("kontrol").AsString()))
+                        {
+                            cableList.Add(a);
+                        }
+
+                        foreach (Element a in new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Where(a => CheckParameter(a, ele.LookupParameter("kontrol").AsString())))
+                        {
+                            instances.Add(a as FamilyInstance);
+                        }
+                        foreach (FamilyInstance a in instances)
+                        {
+                            kontrol(doc, a, ChangeSizeToll.height, ChangeSizeToll.width, ChangeSizeToll.tickhness);
+                        }
+                        foreach (Element a in cableList)
+                        {
+                            kontrol(doc, (CableTray)a, ChangeSizeToll.height, ChangeSizeToll.width, ChangeSizeToll.tickhness);
+                        }
+                    }
+                    else { LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), Language.Query("Please Select an Element which created by the VELVEREN Cable Tray PlugIn!"), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc.")); }
+                }
+            }
+            catch { }
+
+            // A cancelled pick or any failure above ends in the empty catch, and changes made
+            // before it are still committed.
+            tr.Commit();
+
+   
+
+            // Setting "kontrol" on the new reducers waits for the command to end, because a
+            // DocumentChanged handler cannot modify the document.
+            new RevitCommandEndedMonitor(ap).CommandEnded += new EventHandler(OnCommandEnded4Create);
+        }
+        public string GetName()
+        {
+            return "EditForm";
+        }
+
+        /// <summary>
+        /// True only when the "kontrol" strings match; an element without that parameter throws
+        /// inside and yields false.
+        /// </summary>
+        public bool CheckParameter(Element a, string parameter)
+        {
+            bool result = false;
+            try
+            {
+                if (a.LookupParameter("kontrol").AsString() == parameter)
+                {
+                    result = true;
+                    return true;
+                }
+            }
+            catch { return false; }
+            if (result)
+            {
+                return true;
+            }
+            return false;
+        }
+
+
+
+
+
+        private void OnDocumentChanged4Create(object sender, DocumentChangedEventArgs e)
+        {
+            try
+            {
+                // Only added family instances whose family name contains "REDUCTION" are kept.
+                foreach (ElementId a in e.GetAddedElementIds())
+                {
+                    if ((doc.GetElement(a) as FamilyInstance) is FamilyInstance && (doc.GetElement(a) as FamilyInstance).Symbol.FamilyName.Contains("REDUCTION"))
+                    {
+                        news.Add((doc.GetElement(a) as FamilyInstance));
+                    }
+
+                }
+
+
+            }
+            catch { }
+        }
+
+        private void OnCommandEnded4Create(object sender, EventArgs eventArgs)
+        {
+            // A new delegate for the same method and target still removes the earlier
+            // subscription.
+            app.DocumentChanged -= new EventHandler<DocumentChangedEventArgs>(OnDocumentChanged4Create);
+
+            using (Transaction tr = new Transaction(doc, "Finish Line"))
+            {
+                tr.Start();
+                foreach (FamilyInstance fi in news)
+                {
+                    Parameter para = fi.LookupParameter("kontrol");
+                    // In single mode, every new reducer gets the first pick's value, even when the
+                    // picks span several lines.
+                    if (ChangeSizeToll.flag)
+                    {
+                        para.Set(doc.GetElement(eleList.First()).LookupParameter("kontrol").AsString());
+                    }
+                    else
+                    {
+                        para.Set(ele.LookupParameter("kontrol").AsString());
+                    }
+
+                }
+                tr.Commit();
+            }
+
+        }
+        /// <summary>
+        /// fir, sec and thre are height, width and thickness in millimetres; height goes to the
+        /// depth parameter.
+        /// </summary>
+        private void kontrol(Document doc, CableTray instance, double fir, double sec, double thre)
+        {
+            Parameter Depth_Size = instance.get_Parameter(BuiltInParameter.RBS_CABLETRAY_DEPTH_PARAM);
+            Parameter Width_Size = instance.get_Parameter(BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM);
+            Parameter Thickness = instance.LookupParameter("Thickness");
+
+            Depth_Size.Set(fir * width / 3000);
+            Width_Size.Set(sec * width / 3000);
+            Thickness.Set(thre * width / 3000);
+        }
+        /// <summary>
+        /// Only depth and width are set on fittings; thickness is ignored, and a missing parameter
+        /// is silently skipped.
+        /// </summary>
+        private void kontrol(Document doc, FamilyInstance instance, double fir, double sec, double thre)
+        {
+            try
+            {
+                Parameter Depth_Size = instance.LookupParameter("EL_CableTrayDepth");
+                Parameter Width_Size = instance.LookupParameter("EL_CableTrayWidth");
+
+                Depth_Size.Set(fir * width / 3000);
+                Width_Size.Set(sec * width / 3000);
+            }
+            catch (Exception)
+            {
+
+            }
+
+        }
+    }
+}
