@@ -9,7 +9,7 @@ namespace ZalraRel.Commands
     {
         public List<string> CableNames()
         {
-            string filePath = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\"+App.revitversion+@"\EAE_Cable_Tray\Excel\cables.txt";
+            string filePath = Path.Combine(App.UI.Files.Addin_path, "Excel", "cables.txt");
             return File.ReadAllLines(filePath, Encoding.UTF8).ToList();
         }
     }

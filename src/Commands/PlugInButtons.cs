@@ -79,7 +79,7 @@ namespace ZalraRel.Commands
                     }
                     for (int c = 0; c < Combinations.Count(); c++)
                     {
-                        if (Combinations[c].Split('|')[0].Equals(App.selectedproduct))
+                        if (Combinations[c].Split('|')[0].Equals(ZalraRel.App.selectedproduct))
                         {
                             try
                             {
@@ -111,7 +111,7 @@ namespace ZalraRel.Commands
                     int firstIndex = 0;
                     for (int c = 0; c < AllButtons[i].ComboBox.GetItems().Count(); c++)
                     {
-                        if (!AllButtons[i].ComboBox.GetItems()[c].ItemText.Split('|').First().Equals(App.selectedproduct))
+                        if (!AllButtons[i].ComboBox.GetItems()[c].ItemText.Split('|').First().Equals(ZalraRel.App.selectedproduct))
                         {
                             AllButtons[i].ComboBox.GetItems()[c].Visible = false;
                         }
@@ -130,7 +130,7 @@ namespace ZalraRel.Commands
                 }
             }
 
-            List<Autodesk.Revit.DB.Mechanical.DuctType> rectangularDuctTypeFamilys = new FilteredElementCollector(App.doc)
+            List<Autodesk.Revit.DB.Mechanical.DuctType> rectangularDuctTypeFamilys = new FilteredElementCollector(ZalraRel.App.doc)
                                         .OfClass(typeof(Autodesk.Revit.DB.Mechanical.DuctType))
                                         .Cast<Autodesk.Revit.DB.Mechanical.DuctType>()
                                         .Where(a => a.FamilyName.Contains("Rectangular"))
@@ -138,7 +138,7 @@ namespace ZalraRel.Commands
             bool anyproductstatus = false;
             for (int i = 0; i < rectangularDuctTypeFamilys.Count(); i++)
             {
-                if (rectangularDuctTypeFamilys[i].Name.Equals(App.selectedproduct))
+                if (rectangularDuctTypeFamilys[i].Name.Equals(ZalraRel.App.selectedproduct))
                 {
                     anyproductstatus = true;
                 }

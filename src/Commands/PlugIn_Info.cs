@@ -8,6 +8,7 @@ namespace ZalraRel.Commands
         public static string registrationUrl = string.Empty;
         public static string forgotPasswordUrl = string.Empty;
         public static string showUpdateInfo = string.Empty;
+        public static string Server_Url = string.Empty;
 
     }
 }

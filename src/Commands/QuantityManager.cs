@@ -316,7 +316,7 @@ namespace ZalraRel.Commands
         private void SentRequest()
         {
             string loginParams = "key=API_KEY_PLACEHOLDER" +
-                "&email=" + App.Client_Name +
+                "&email=" + ZalraRel.App.Client_Name +
                 "&columnContents=" + columnContent +
                 "&rowContents=" + rowContent +
                 "&plugIn=" + plugInName + "|" + GetAssemblyVersion() +

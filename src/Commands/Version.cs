@@ -41,7 +41,7 @@ namespace ZalraRel.Commands
             string[] extensions = new string[] { "*.dll", "*.pdb", "*.xml", "*.config" };
             try
             {
-                var path = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\"+App.revitversion+ @"\EAE_Cable_Tray\";
+                var path = App.UI.Files.Addin_path;
                 List<string> files = new List<string>();
                 foreach (string ext in extensions)
                 {
@@ -70,8 +70,8 @@ namespace ZalraRel.Commands
         }
         public static void AddinUpdate()
         {
-            string url = @"https://downloads.example/cabletray/structures/plugin/installation_files/" + App.revitversion+ @"/VELVEREN_Cable_Tray_" + latest_version + ".addin";
-            var path = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\";
+            string url = PlugIn_Info.Server_Url + @"/cabletray/structures/plugin/installation_files/" + ZalraRel.App.revitversion+ @"/VELVEREN_Cable_Tray_" + latest_version + ".addin";
+            var path = Path.GetFullPath(Path.Combine(App.UI.Files.Addin_path, "..")) + Path.DirectorySeparatorChar;
             var filename = "VELVEREN_Cable_Tray_" + latest_version + ".addin";
             if (System.IO.File.Exists(path + @"VELVEREN_Cable_Tray_" + current_version + ".addin"))
             {
@@ -90,8 +90,8 @@ namespace ZalraRel.Commands
         }
         public static void DownloadNewVersionFiles(string fileName = "Version.zip")
         {
-            string url = @"https://downloads.example/cabletray/structures/plugin/installation_files/" + App.revitversion+ @"/Version.zip";
-            var path = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" +App.revitversion + @"\EAE_Cable_Tray\";
+            string url = PlugIn_Info.Server_Url + @"/cabletray/structures/plugin/installation_files/" + ZalraRel.App.revitversion+ @"/Version.zip";
+            var path = App.UI.Files.Addin_path;
             if (System.IO.File.Exists(path + @"Version.zip"))
             {
                 System.IO.File.Delete(path + @"Version.zip");

@@ -117,7 +117,7 @@ namespace ZalraRel.Forms
                         if (GetPanel.guids.Contains(guid))
                         {
                             contains = true;
-                            break;
+                            continue;
                         }
 
                         if (!contains)
@@ -181,7 +181,7 @@ namespace ZalraRel.Forms
                 // rounding.
                 vs[i] += " " + Convert.ToInt32(elements[i].get_Parameter(BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM).AsDouble() * 3000 / 9.842518237394);
                 vs[i] += " " + Convert.ToInt32(elements[i].get_Parameter(BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM).AsDouble() * 3000 / 9.842518237394);
-                vs[i] += " " + Convert.ToDouble(Convert.ToDouble(LineProps.ParameterControlledValue(elements[i], "Thickness", 2)) * 3000 / 9.842518237394).ToString("0.#");
+                vs[i] += " " + Convert.ToDouble(Convert.ToDouble(LineProps.ParameterControlledValue(elements[i], "Thickness", 3)) * 3000 / 9.842518237394).ToString("0.#");
                 vs[i] += " " + Convert.ToDouble(elements[i].LookupParameter(Language.Query(Language.Query("Length"))).AsDouble() * 3000 / 9.842518237394).ToString("0.#");
 
             }
@@ -223,7 +223,7 @@ namespace ZalraRel.Forms
             List<string> modules = new List<string>();
 
             // The module names are read fresh from disk on every call, one name per line.
-            using (TextReader tr = File.OpenText(@"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\EAE_Cable_Tray\Excel\modules.txt"))
+            using (TextReader tr = File.OpenText(Path.Combine(Commands.App.UI.Files.Addin_path + "Excel", "modules.txt")))
             {
                 string s = tr.ReadLine();
                 while (s != null)
@@ -329,8 +329,7 @@ namespace ZalraRel.Forms
 
         public string SapCodeCheck(string[] valueS)
         {
-            string path = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion +
-                              @"\EAE_Cable_Tray\Excel\systemFamilysInformations.txt";
+            string path = Path.Combine(Commands.App.UI.Files.Addin_path + "Excel", "systemFamilysInformations.txt");
 
             string sapCode = "";
 

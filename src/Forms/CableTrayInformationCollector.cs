@@ -19,14 +19,14 @@ namespace ZalraRel.Forms
     /// </summary>
     public class CableTrayInformationCollector
     {
-        UnitType unitType;
+        Commands.UnitType unitType;
         List<Element> Products = new List<Element>();
         Document doc;
         public CableTrayInformationCollector(List<Element> products, Document document)
         {
             Products = products;
             doc = document;
-            unitType = new UnitType(doc);
+            unitType = new Commands.UnitType(doc);
 
         }
         /// <summary>
@@ -35,7 +35,7 @@ namespace ZalraRel.Forms
         /// <returns>List of detailed Products</returns>
         public List<VELVEREN_CableTray_Product> GetDetailInformations()
         {
-            var settingsList = App.UI.ImportantJsons.productListForm["CableTray_PlugIn_Product_List_Form"].OrderBy(obj => (int)obj["columnIndex"]);
+            var settingsList = Commands.App.UI.ImportantJsons.productListForm["CableTray_PlugIn_Product_List_Form"].OrderBy(obj => (int)obj["columnIndex"]);
             List<VELVEREN_CableTray_Product> velveRen_CableTray_Products = new List<VELVEREN_CableTray_Product>();
 
 
@@ -94,7 +94,7 @@ namespace ZalraRel.Forms
         {
             VELVEREN_CableTray_Product product = new VELVEREN_CableTray_Product();
 
-            var settingsList = App.UI.ImportantJsons.productListForm["CableTray_PlugIn_Product_List_Form"].OrderBy(obj => (int)obj["columnIndex"]);
+            var settingsList = Commands.App.UI.ImportantJsons.productListForm["CableTray_PlugIn_Product_List_Form"].OrderBy(obj => (int)obj["columnIndex"]);
 
             product.Element = element;
             product.UnicId = product.Element.UniqueId.ToString();

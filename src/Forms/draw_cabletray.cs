@@ -40,9 +40,9 @@ namespace ZalraRel.Forms
             uiDoc = ap.ActiveUIDocument;
             app = ap.Application;
             doc = uiDoc.Document;
-            string ftp_Excels = "https://downloads.example/cabletray/structures/documents/excels/LookUpTables.zip";
-            string localPath = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\EAE_Cable_Tray\Excel\";
-            string path = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\EAE_Cable_Tray\Excel";
+            string ftp_Excels = ZalraRel.Commands.PlugIn_Info.Server_Url + "/cabletray/structures/documents/excels/LookUpTables.zip";
+            string localPath = ZalraRel.Commands.App.UI.Files.Addin_path + "Excel" + Path.DirectorySeparatorChar;
+            string path = ZalraRel.Commands.App.UI.Files.Addin_path + "Excel";
             // Listed before any download below, so the count reflects the folder as it was on
             // entry; GetFiles throws if the folder does not exist.
             List<string> items = Directory.GetFiles(path).ToList();
@@ -224,7 +224,7 @@ namespace ZalraRel.Forms
             foreach (var file in Directory.GetFiles(localPath))
             {
 
-                string fileName = file.Split('\\').Last();
+                string fileName = Path.GetFileName(file);
                 // Takes the text before the first dot, so a name such as "a.b.csv" matches on "a".
                 string fileNameWithNoExtension = fileName.Split('.').First();
                 if (CurrentFamily.Name.Contains(fileNameWithNoExtension))

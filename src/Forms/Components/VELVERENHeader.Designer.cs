@@ -106,6 +106,7 @@ namespace ZalraRel.Forms.Components
             this.panel1.Name = "panel1";
             this.panel1.Size = new System.Drawing.Size(70, 72);
             this.panel1.TabIndex = 0;
+            this.panel1.Click += new System.EventHandler(this.panel1_Click_1);
             // 
             // VELVERENHeader
             // 

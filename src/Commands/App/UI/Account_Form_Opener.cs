@@ -21,7 +21,7 @@ namespace ZalraRel.Commands.App.UI
                 // is created, not when an existing one is brought forward.
                 if (System.Windows.Forms.Application.OpenForms.OfType<Forms.LoginForm>().Count() == 0)
                 {
-                    click_calculator.ClickLog(App.Client_Name, Language.Query(InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " ")), "", PlugIn_Info.Panel_Name);
+                    click_calculator.ClickLog(ZalraRel.App.Client_Name, Language.Query(InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " ")), "", PlugIn_Info.Panel_Name);
 
                     Forms.LoginForm Form = new Forms.LoginForm();
                     Form.Show();

@@ -16,7 +16,7 @@ namespace ZalraRel.Commands.App.UI
         {
             if (Helper.DocumentIsRevitProject(commandData))
             {
-                List<RibbonPanel> ribbonPanels = App.uiapp2.GetRibbonPanels(PlugIn_Info.Tab_Name);
+                List<RibbonPanel> ribbonPanels = ZalraRel.App.uiapp2.GetRibbonPanels(PlugIn_Info.Tab_Name);
                 foreach (var panel in ribbonPanels)
                 {
                     // Only the panel named by PlugIn_Info.Panel_Name is changed. Other panels on
@@ -43,7 +43,7 @@ namespace ZalraRel.Commands.App.UI
 
                 // The click is logged after the visibility changes, even if no matching panel was
                 // found.
-                click_calculator.ClickLog(App.Client_Name, Language.Query(InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " ")), "", PlugIn_Info.Panel_Name);
+                click_calculator.ClickLog(ZalraRel.App.Client_Name, Language.Query(InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " ")), "", PlugIn_Info.Panel_Name);
             }
             return Result.Succeeded;
         }

@@ -12,7 +12,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 using Autodesk.Revit.UI.Selection;
 using ZalraRel;
-using ZalraRel.Ana_Mimari.Loglama;
 
 namespace ZalraRel.Commands.App.UI
 {

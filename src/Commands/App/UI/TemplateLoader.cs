@@ -11,11 +11,11 @@ using System.Windows.Forms;
 {
     public static class TemplateLoader
     {
-         private static string ftpWay = "https://plugins.example/cabletray/files/revit_templates/Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip";
-         private static string localPath = "C:\\Users\\" + ZalraRel.App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + ZalraRel.App.revitversion + "\\VELVEREN_Cable_Tray\\";
-         private static string ftpWay2 = "https://plugins.example/cabletray/structures/documents/excels/LookUpTables.zip";
-         private static string excelpath = "C:\\Users\\" + ZalraRel.App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + ZalraRel.App.revitversion + "\\VELVEREN_Cable_Tray\\Excel\\";
-         private static string firstPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Autodesk\\Revit\\Addins\\" + ZalraRel.App.revitversion + "\\VELVEREN_Cable_Tray\\";
+         private static string ftpWay = PlugIn_Info.Server_Url + "/cabletray/files/revit_templates/Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip";
+         private static string localPath = Files.Addin_path;
+         private static string ftpWay2 = PlugIn_Info.Server_Url + "/cabletray/structures/documents/excels/LookUpTables.zip";
+         private static string excelpath = Files.Addin_path + "Excel" + System.IO.Path.DirectorySeparatorChar;
+         private static string firstPath = Files.Addin_path;
 
         private static WebRequest request = null;
         public static void Load()
@@ -26,16 +26,16 @@ using System.Windows.Forms;
             }
 
 
-            if (!System.IO.Directory.Exists(firstPath + "\\Excel\\"))
+            if (!System.IO.Directory.Exists(firstPath + "Excel"))
             {
-                System.IO.Directory.CreateDirectory(firstPath + "\\Excel\\");
+                System.IO.Directory.CreateDirectory(firstPath + "Excel");
             }
 
 
 
-            if (System.IO.File.Exists(firstPath + "\\parameterSS.txt"))
+            if (System.IO.File.Exists(firstPath + "parameterSS.txt"))
             {
-                System.IO.File.Delete(firstPath + "\\parameterSS.txt");
+                System.IO.File.Delete(firstPath + "parameterSS.txt");
             }
      
 
