@@ -65,7 +65,7 @@ public static class Harness
 
     public static void SignIn()
     {
-        JObject account = (JObject)JArray.Parse(File.ReadAllText(Path.Combine(Repo, "stubs", "Server", "data", "accounts.json")))[0];
+        JToken account = JObject.Parse(File.ReadAllText(Path.Combine(Repo, "stubs", "Server", "data", "accounts.json")))["accounts"][0];
         UserStatus.SetEmptyAllValues();
         UserStatus.SetValues((string)account["email"], (string)account["password"], "1");
     }

@@ -1,26 +1,18 @@
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Electrical;
 using MaterialSkin;
 using RevitHost;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
-using ZalraRel.Commands;
 using ZalraRel.Forms;
 
 public class ListTests
 {
-    /// <summary>
-    /// Draws a run of VELVEREN_UKS 200 x 60 x 1.5 through ProductSelection and returns one of its trays.
-    /// </summary>
     static int Run(string line, params string[] points)
     {
-        Harness.Do("click ProductSelection_Opener", "press ProductSelection.VELVEREN_UKS", "set ProductSelection.velverenCombobox4 60",
-            "set ProductSelection.velverenCombobox5 200", "set ProductSelection.velverenCombobox6 1.5", "set ProductSelection.velverenRadioButton1 on",
-            "set ProductSelection.textBox2 " + line, "press ProductSelection.materialButton1", "draw " + string.Join(" ", points));
-        return new FilteredElementCollector(Harness.Session.Document).OfClass(typeof(CableTray))
-            .First(e => e.LookupParameter("Line Name").AsString() == line).Id.IntegerValue;
+        DrawTests.Draw(line, "velverenRadioButton1", points);
+        return DrawTests.Trays().First(t => DrawTests.P(t, "Line Name") == line).Id.IntegerValue;
     }
 
     static string[][] Rows() => GetPanel.listview.Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).ToArray();
@@ -32,6 +24,12 @@ public class ListTests
         Harness.SignIn();
         int tray = Run("L1", "0,0,0", "7000,0,0", "7000,5000,0");
         Run("L2", "0,9000,0", "3500,9000,0");
+        using (var t = new Transaction(DrawTests.Doc, "Thickness off the table"))
+        {
+            t.Start();
+            DrawTests.Trays().First(e => e.Id.IntegerValue != tray && DrawTests.P(e, "Line Name") == "L1").LookupParameter("Thickness").Set(3 / 304.8);
+            t.Commit();
+        }
         Harness.Do("click ListForm_Opener", "press List_Form.selectedLineButton", "pick " + tray);
         string[][] rows = Rows();
         Assert.All(rows, r => Assert.Equal("L1", r[0]));

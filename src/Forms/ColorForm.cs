@@ -40,7 +40,7 @@ namespace ZalraRel.Forms
 
         private void MaterialSkinInitialize()
         {
-            var initializer = new MaterialSkinInitializer(this, velverenHeader1.materialSwitch, velverenHeader1.materialLabel, new Size(450, 400));
+            var initializer = new MaterialSkinInitializer(this, velverenHeader1.materialSwitch, velverenHeader1.materialLabel, new Size(550, 400));
             initializer.Initialize();
         }
 
@@ -103,7 +103,7 @@ namespace ZalraRel.Forms
             textBox.Name = name;
             textBox.Hint = hint;
             textBox.Location = new Point(15, locaY);
-            textBox.Size = new Size(200, 36);
+            textBox.Size = new Size(230, 36);
             textBox.TextChanged += new EventHandler(Color_TextChanged);
             materialCard1.Controls.Add(textBox);
             return textBox;
@@ -116,8 +116,8 @@ namespace ZalraRel.Forms
             button.Name = name;
             button.Text = text;
             button.Type = MaterialButton.MaterialButtonType.Contained;
-            button.Location = new Point(240, locaY);
-            button.Size = new Size(180, 36);
+            button.Location = new Point(290, locaY);
+            button.Size = new Size(230, 36);
             button.Click += click;
             materialCard1.Controls.Add(button);
             return button;
@@ -139,7 +139,7 @@ namespace ZalraRel.Forms
             this.velverenHeader1.Location = new System.Drawing.Point(3, 21);
             this.velverenHeader1.Name = "velverenHeader1";
             this.velverenHeader1.PluginVersion = "VELVEREN Cable Tray Plug-In 1.0.1.4";
-            this.velverenHeader1.Size = new System.Drawing.Size(444, 110);
+            this.velverenHeader1.Size = new System.Drawing.Size(544, 110);
             this.velverenHeader1.TabIndex = 2;
             this.velverenHeader1.WebPage = "https://www.vendor.example/";
             // 
@@ -171,9 +171,9 @@ namespace ZalraRel.Forms
             // colorPanel
             // 
             this.colorPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.colorPanel.Location = new System.Drawing.Point(240, 60);
+            this.colorPanel.Location = new System.Drawing.Point(290, 60);
             this.colorPanel.Name = "colorPanel";
-            this.colorPanel.Size = new System.Drawing.Size(180, 80);
+            this.colorPanel.Size = new System.Drawing.Size(230, 80);
             this.rTextBox = CrtTextBox("rTextBox", "Red (0-255)", 60);
             this.gTextBox = CrtTextBox("gTextBox", "Green (0-255)", 110);
             this.bTextBox = CrtTextBox("bTextBox", "Blue (0-255)", 160);
@@ -184,7 +184,7 @@ namespace ZalraRel.Forms
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(450, 400);
+            this.ClientSize = new System.Drawing.Size(550, 400);
             this.Controls.Add(this.materialCard1);
             this.Controls.Add(this.velverenHeader1);
             this.FormStyle = MaterialForm.FormStyles.ActionBar_None;

@@ -178,11 +178,13 @@ namespace ZalraRel.Forms
                     // The plain cell is swapped for a combo cell before Value is set, because a
                     // combo cell's Value has to be one of its Items. The recommended type then
                     // replaces the first-item default.
-                    row.Cells[QuantityListFormItems.datagridSupport.Columns["supportType"].Index] = SupportTypeComboBoxCell();
+                    row.Cells.RemoveAt(QuantityListFormItems.datagridSupport.Columns["supportType"].Index);
+                    row.Cells.Insert(QuantityListFormItems.datagridSupport.Columns["supportType"].Index, SupportTypeComboBoxCell());
                     row.Cells[QuantityListFormItems.datagridSupport.Columns["supportType"].Index].Value = recomendedType.name;
 
                     row.Cells[QuantityListFormItems.datagridSupport.Columns["sapCode"].Index].Value = recomendedType.sap_code;
-                    row.Cells[QuantityListFormItems.datagridSupport.Columns["supportDistance"].Index] = SupportDistancesComboBoxCell();
+                    row.Cells.RemoveAt(QuantityListFormItems.datagridSupport.Columns["supportDistance"].Index);
+                    row.Cells.Insert(QuantityListFormItems.datagridSupport.Columns["supportDistance"].Index, SupportDistancesComboBoxCell());
                     // This reads the distance combo's default, which is 1000 when that value is in
                     // the list, so the first count uses that spacing.
                     string support_distance = row.Cells[QuantityListFormItems.datagridSupport.Columns["supportDistance"].Index].Value?.ToString();

@@ -70,6 +70,7 @@ namespace ZalraRel.Forms
                 request.Timeout = 1000;
                 WebResponse response = request.GetResponse();
                 DateTime lastModified = ((HttpWebResponse)response).LastModified;
+                response.Close();
                 FileInfo fileInfo = new FileInfo(localPath + "LookUpTables.zip");
                 DateTime localFileTime = fileInfo.LastWriteTime;
                 // Refresh only when the server copy is newer than the local zip's write time.

@@ -180,7 +180,7 @@ namespace Autodesk.Revit.UI
             for (int i = 0; i + 1 < pts.Count; i++)
             {
                 var c = CableTray.Create(doc, type.Id, pts[i], pts[i + 1], level.Id);
-                c.W = tpl?.W ?? type.DefW; c.H = tpl?.H ?? type.DefH;
+                c.SetSize(true, tpl?.W ?? type.DefW); c.SetSize(false, tpl?.H ?? type.DefH);
                 if (trays.Count > 0 && Math.Abs(c.Dir.Z) > 0.999)
                 {
                     var prev = trays.Last(); var axis = prev.Dir.CrossProduct(c.Dir);

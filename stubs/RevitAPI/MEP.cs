@@ -114,8 +114,9 @@ namespace Autodesk.Revit.DB
         readonly Element owner;
         internal ConnectorManager(Element e) { owner = e; }
         public Element Owner => owner;
-        public ConnectorSet Connectors => new ConnectorSet(owner.Conns);
-        public ConnectorSet UnusedConnectors => new ConnectorSet(owner.Conns.Where(c => !c.IsConnected));
+        IEnumerable<Connector> All => owner is MEPCurve ? Enumerable.Reverse(owner.Conns) : owner.Conns;
+        public ConnectorSet Connectors => new ConnectorSet(All);
+        public ConnectorSet UnusedConnectors => new ConnectorSet(All.Where(c => !c.IsConnected));
         public Connector Lookup(int index) => owner.Conns.FirstOrDefault(c => c.Index == index);
     }
 
@@ -208,6 +209,7 @@ namespace Autodesk.Revit.DB
             if (v <= 0) throw new RX.ArgumentOutOfRangeException(width ? "width" : "height", "The size must be positive.");
             if (width) W = v; else H = v;
             Doc?.Resized.Add(IdValue);
+            if (MEPCurveType is MEPCurveType t) { t.DefW = W; t.DefH = H; }
         }
         internal override IEnumerable<PDef> BuiltInDefs()
         {
@@ -406,7 +408,7 @@ namespace Autodesk.Revit.DB
             var q1 = p1 + dA * ((bb * e - d) / den); var q2 = p2 + dB * ((e - bb * d) / den);
             if (q1.DistanceTo(q2) > Tol) throw new RX.InvalidOperationException("The elements do not meet: an elbow cannot be made.");
             var P = (q1 + q2) / 2; double theta = dA.AngleTo(dB.Negate());
-            double T = a.W * Math.Tan(theta / 2);
+            double T = 0; // the stand-in's elbows have no extent: the trays meet at the corner
             XYZ u1 = dA.Negate(), u2 = dB.Negate();
             Trim(c1, P + u1 * T); Trim(c2, P + u2 * T);
             var z = u1.CrossProduct(u2).Normalize();
@@ -459,6 +461,7 @@ namespace Autodesk.Revit.DB
             return fi;
         }
 
+        static bool IsTransition(FamilyInstance f) => f.Symbol?.Family?.Part == PartType.Transition;
         static bool Same(Connector a, Connector b) => Math.Abs(a.Width - b.Width) < 1e-6 && Math.Abs(a.Height - b.Height) < 1e-6;
 
         internal static void Regenerate(Document doc)
@@ -473,14 +476,14 @@ namespace Autodesk.Revit.DB
                     {
                         if (Same(c, r)) continue;
                         var other = r.OwnerE;
-                        bool transition = other is FamilyInstance t && t.Symbol?.Family?.Part == PartType.Transition;
-                        if (other is FamilyInstance fi && (transition || !doc.Resized.Contains(fi.IdValue)))
+                        if (other is FamilyInstance fi && (IsTransition(fi) || !doc.Resized.Contains(fi.IdValue)))
                         {
                             fi.SetSize(r, c.Width, c.Height);
                             doc.Resized.Add(fi.IdValue);
-                            if (!transition) queue.Enqueue(fi.IdValue);
+                            if (!IsTransition(fi)) queue.Enqueue(fi.IdValue);
                             continue;
                         }
+                        if (e is FamilyInstance fe && IsTransition(fe)) { fe.SetSize(c, r.Width, r.Height); continue; }
                         try
                         {
                             if (other is MEPCurve) Transition(c, r);

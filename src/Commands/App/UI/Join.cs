@@ -562,6 +562,7 @@ namespace ZalraRel.Commands.App.UI
 		public void TMod(Document document, Connector getCon)
 		{
 			bool flag = false;
+			flag2 = false;
 			ConnectorSetIterator csi = getCon.AllRefs.ForwardIterator();
 			while (csi.MoveNext())
 			{
@@ -968,7 +969,7 @@ namespace ZalraRel.Commands.App.UI
 					foreach (Connector con2 in c2)
 					{
 						double dis = con1.Origin.DistanceTo(con2.Origin);
-						if (dis < minDis)
+						if (dis < minDis && con1.CoordinateSystem.BasisZ.DotProduct(con2.CoordinateSystem.BasisZ) < 0)
 						{
 							closestC1 = con1;
 							closestC2 = con2;

@@ -794,7 +794,7 @@ namespace ZalraRel.Commands.App.UI
                     foreach (Connector connector2 in connectorSet2)
                     {
                         double distance = connector1.Origin.DistanceTo(connector2.Origin);
-                        if (distance < closestDistance)
+                        if (distance < closestDistance && connector1.CoordinateSystem.BasisZ.DotProduct(connector2.CoordinateSystem.BasisZ) < 0)
                         {
                             closestConnector1 = connector1;
                             closestConnector2 = connector2;

@@ -72,7 +72,9 @@ using System.Windows.Forms;
                 request = WebRequest.Create(ftpWay);
                 request.Credentials = CredentialCache.DefaultCredentials;
                 request.Timeout = 2000;
-                DateTime lastModificationDate = ((HttpWebResponse)(request.GetResponse())).LastModified;
+                WebResponse response = request.GetResponse();
+                DateTime lastModificationDate = ((HttpWebResponse)response).LastModified;
+                response.Close();
 
                 System.IO.FileInfo myFile = new System.IO.FileInfo(localPath + "Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip");
                 DateTime lastModificationDateLocal = myFile.LastWriteTime;

@@ -49,7 +49,7 @@ namespace ZalraRel.Commands.App.UI
 
         public void DrawLog(string email, string product_group, string plugin_name,string process_Time)
         {
-            var url = "https://plugins.example/cabletray/structures/plugin/cabletray_plugin_post_log.php";
+            var url = PlugIn_Info.Server_Url + "/cabletray/structures/plugin/cabletray_plugin_post_log.php";
 
              var POSTString = "key=YOUR_API_KEY&log=log_info&"
                               + "email=" + email
@@ -64,7 +64,7 @@ namespace ZalraRel.Commands.App.UI
 
         public void InsertElementLog(string email, string product_group, string plugin_name, string productname)
         {
-            var url = "https://plugins.example/cabletray/structures/plugin/cabletray_plugin_post_log.php";
+            var url = PlugIn_Info.Server_Url + "/cabletray/structures/plugin/cabletray_plugin_post_log.php";
 
              var POSTString = "key=YOUR_API_KEY&log=log_info&"
                               + "email=" + email
@@ -82,7 +82,7 @@ namespace ZalraRel.Commands.App.UI
 
         public void ClickLog(string email, string btn_name, string product_group, string plugin_name)
         {
-            var url = "https://plugins.example/cabletray/structures/plugin/cabletray_plugin_post_log.php";
+            var url = PlugIn_Info.Server_Url + "/cabletray/structures/plugin/cabletray_plugin_post_log.php";
 
              var POSTString = "key=YOUR_API_KEY&log=log_info&"
                               + "email=" + email
