@@ -21,6 +21,7 @@ public static class Harness
     public static string Repo, Temp;
     public static StandInServer Server;
     public static Session Session;
+    public static string[] StartDialogs;
 
     public static string Model => Path.Combine(Repo, "stubs", "RevitHost", "sample_model.json");
 
@@ -48,6 +49,7 @@ public static class Harness
             .Replace(@"EAE_Cable_Tray\VELVEREN_Cable_Tray_1.0.1.4.dll", typeof(ZalraRel.App).Assembly.Location));
         Session = new Session();
         Session.Start(manifest, Model);
+        StartDialogs = StandInHost.Dialogs.ToArray();
     }
 
     /// <summary>

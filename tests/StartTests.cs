@@ -66,6 +66,17 @@ public class StartTests
     }
 
     [Fact]
+    public void Start_LoadsTables_UnpacksLookupTablesAndTemplate_FailsOnlyInCreateI()
+    {
+        Harness.Start();
+        Assert.Contains("ApplicationInitialized", Assert.Single(Harness.StartDialogs));
+        Assert.NotEmpty(ImportantJsons.interfacebuttons["CableTray_PlugIn_Buttons"]);
+        Assert.True(File.Exists(Path.Combine(Files.Addin_path, "Excel", "cables.txt")));
+        Assert.True(File.Exists(Files.Addin_path + "Cable Trays_Template_2024.rte"));
+        Assert.False(Version.isupdatenessesary);
+    }
+
+    [Fact]
     public void SignIn_ThroughLoginForm()
     {
         SignedOut();
