@@ -74,6 +74,16 @@ public class QuantityTests
     }
 
     [Fact]
+    public void CancelledAndRefusedPicks_DoNotStopALaterPick()
+    {
+        TwoRuns();
+        // The first press's pick is cancelled by the next action; 101, the plan view, is refused.
+        Harness.Do("press QuantityForm.addPickedBtn", "press QuantityForm.addPickedBtn", "pick 101", "press QuantityForm.addPickedBtn", Pick("L1"));
+        var products = Rows(QuantityListFormItems.datagridCableTray);
+        Assert.Equal(new[] { "Cable_Tray|12000|4", "Cable_Tray_Module|0|1" }, products.Select(r => r["ProductType"] + "|" + r["Length"] + "|" + r["Count"]));
+    }
+
+    [Fact]
     public void AllRuns_ListsEveryLineOnce()
     {
         TwoRuns();

@@ -27,8 +27,7 @@ namespace ZalraRel.Forms
         Form quantityForm;
         Element choosedElement;
         /// <summary>
-        /// Once set to false this is never reset in the shown code, so a later run on the same
-        /// handler instance skips the picked-element branch even after a good pick.
+        /// Set back to true at the start of each pick run; a cancelled or refused pick sets it to false.
         /// </summary>
         bool ContinueProcess = true;
         string FormName = "QuantityForm";
@@ -49,6 +48,7 @@ namespace ZalraRel.Forms
                 // support generation and form display below still run for cases 1 and 2.
                 if (QuantityListFormItems.InsertCase.Equals(1))
                 {
+                    ContinueProcess = true;
                     try
                     {
                         // PickObject throws when the user cancels the pick; the catch turns that
