@@ -134,11 +134,7 @@ public class QuantityTests
         TwoRuns();
         Harness.Do("press QuantityForm.addPickedBtn", Pick("L1"));
         string files = Path.Combine(Harness.Temp, "server", "files");
-        // No browser opens the spreadsheet's address here, so the add-in's error box is closed when it shows.
-        var closer = new Timer { Interval = 200, Enabled = true };
-        closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(f => f.Close());
         Harness.Do("press QuantityForm.excelBtn");
-        closer.Dispose();
         var sheet = MiniExcel.Query(Directory.GetFiles(files, "*.xlsx").OrderBy(File.GetLastWriteTimeUtc).Last(), sheetName: "Products").Cast<IDictionary<string, object>>().ToList();
         Assert.Equal(new[] { "L1", "L1" }, sheet.Skip(1).Select(r => r["A"]));
         string output = Harness.Do("press QuantityForm.offerBtn");

@@ -20,6 +20,7 @@ namespace RevitHost
         public Document Document { get; private set; }
         readonly Queue<string> input = new Queue<string>();
         Func<string> readLine = () => null;
+        readonly Timer answerer = new Timer { Interval = 100 };
 
         public void Start(string manifestPath, string modelPath, string versionNumber = "2024")
         {
@@ -35,6 +36,8 @@ namespace RevitHost
             AddIn = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name) ?? Assembly.LoadFrom(assemblyPath);
             UIControlledApplication application = StandInHost.Start(versionNumber);
             StandInHost.WaitForPick = WaitForPick;
+            answerer.Tick += (sender, e) => AnswerMessageBoxes();
+            answerer.Start();
             var app = (IExternalApplication)Activator.CreateInstance(AddIn.GetType(addIn.Element("FullClassName").Value));
             Report("OnStartup", () => Console.WriteLine("OnStartup: " + app.OnStartup(application)));
             Report("ApplicationInitialized", StandInHost.RaiseApplicationInitialized);
@@ -127,6 +130,17 @@ namespace RevitHost
             Application.DoEvents();
         }
 
+        // A modal message box the add-in shows (Mono draws it as a form of its own) is printed and answered OK.
+        static void AnswerMessageBoxes()
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                object text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
+                Console.WriteLine("[MessageBox] " + box.Text + ": " + text);
+                box.DialogResult = DialogResult.OK;
+            }
+        }
+
         void Click(string commandClass)
         {
             Console.WriteLine(commandClass + ": " + StandInHost.RunCommand(commandClass));
@@ -199,6 +213,15 @@ namespace RevitHost
             {
                 string value = c is ComboBox combo ? " [" + string.Join(", ", combo.Items.Cast<object>().Select(combo.GetItemText)) + "]" : c is CheckBox check ? (check.Checked ? " on" : " off") : "";
                 Console.WriteLine(indent + c.GetType().Name + " " + c.Name + " \"" + c.Text + "\"" + value + (c.Enabled ? "" : " (disabled)"));
+                if (c is DataGridView grid)
+                {
+                    var columns = grid.Columns.Cast<DataGridViewColumn>().Where(col => col.Visible).OrderBy(col => col.DisplayIndex).ToList();
+                    foreach (DataGridViewRow row in grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow))
+                        Console.WriteLine(indent + "  | " + string.Join(" | ", columns.Select(col => row.Cells[col.Index].Value)));
+                }
+                if (c is ListView list)
+                    foreach (ListViewItem item in list.Items)
+                        Console.WriteLine(indent + "  | " + string.Join(" | ", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text)));
                 Print(c, indent + "  ");
             }
         }
