@@ -46,6 +46,21 @@ public class DrawTests
     }
 
     [Fact]
+    public void Draw_EndedWithNothingDrawn_RemovesTheReferenceTrayAndTagsNoLaterChange()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        Draw("L1", "velverenRadioButton1", "0,0,0", "7000,0,0", "7000,5000,0");
+        Draw("L2", "velverenRadioButton1", "0,0,0");
+        Assert.Equal(new[] { "L1", "L1" }, Trays().Select(t => P(t, "Line Name")));
+        Harness.Do("click EditForm_Opener", "set EditForm.velverenRadioButton1 on", "set EditForm.velverenCombobox1 100",
+            "set EditForm.velverenCombobox2 400", "press EditForm.materialButton1", "pick " + Trays()[0].Id.IntegerValue);
+        List<FamilyInstance> reductions = Fittings().Where(f => f.Symbol.FamilyName.Contains("REDUCTION")).ToList();
+        Assert.NotEmpty(reductions);
+        Assert.All(reductions, r => Assert.NotEqual("L2", P(r, "Line Name")));
+    }
+
+    [Fact]
     public void Create_WithoutCover_DrawsNothing()
     {
         Harness.NewModel();

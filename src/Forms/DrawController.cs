@@ -15,12 +15,25 @@ namespace ZalraRel.Forms
     /// </summary>
     public static class DrawController
     {
-        /// <summary>
-        /// Id of the posted drawing command; 0 while no drawing runs.
-        /// </summary>
-        public static int drawId = 0;
+        static int id = 0;
         static readonly List<ElementId> drawn = new List<ElementId>();
-        static RevitCommandEndedMonitor monitor;
+
+        /// <summary>
+        /// Id of the posted drawing command; 0 while no drawing runs. Setting it waits for the
+        /// command to end, with or without anything drawn.
+        /// </summary>
+        public static int drawId
+        {
+            get => id;
+            set
+            {
+                id = value;
+                if (value != 0)
+                {
+                    new RevitCommandEndedMonitor(ZalraRel.App.uiapp2).CommandEnded += (s, a) => Tag(ZalraRel.App.uiapp2.ActiveUIDocument.Document);
+                }
+            }
+        }
 
         public static void OnDocumentChanged(object sender, DocumentChangedEventArgs e)
         {
@@ -29,11 +42,6 @@ namespace ZalraRel.Forms
                 return;
             }
             drawn.AddRange(e.GetAddedElementIds());
-            if (monitor == null)
-            {
-                monitor = new RevitCommandEndedMonitor(ZalraRel.App.uiapp2);
-                monitor.CommandEnded += (s, a) => Tag(e.GetDocument());
-            }
         }
 
         static void Tag(Document doc)
@@ -59,7 +67,6 @@ namespace ZalraRel.Forms
                 tr.Commit();
             }
             drawn.Clear();
-            monitor = null;
             drawId = 0;
         }
     }

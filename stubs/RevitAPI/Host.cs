@@ -149,10 +149,14 @@ namespace Autodesk.Revit.UI
                 ToolAnnounced = true;
                 return;
             }
-            var pts = DrawQueue.Dequeue();
+            var raw = DrawQueue.Dequeue();
             Tool = null;
             var doc = ActiveDoc;
             if (doc == null) return;
+            var pts = new List<XYZ>();
+            foreach (var p in raw) if (pts.Count == 0 || pts.Last().DistanceTo(p) >= Line.ShortCurveTolerance) pts.Add(p);
+            // Ended with fewer than two points, the tool draws nothing and starts no transaction.
+            if (pts.Count < 2) { Dialog("Revit: Cable Tray: At least two distinct points are needed."); return; }
             var t = new Transaction(doc, "Cable Tray");
             try
             {
@@ -168,11 +172,8 @@ namespace Autodesk.Revit.UI
             }
         }
 
-        static string Draw(Document doc, IList<XYZ> raw)
+        static string Draw(Document doc, IList<XYZ> pts)
         {
-            var pts = new List<XYZ>();
-            foreach (var p in raw) if (pts.Count == 0 || pts.Last().DistanceTo(p) >= Line.ShortCurveTolerance) pts.Add(p);
-            if (pts.Count < 2) throw new Exceptions.InvalidOperationException("At least two distinct points are needed.");
             var tpl = doc.Selected.Select(i => doc.GetElement(i)).OfType<CableTray>().FirstOrDefault();
             var type = tpl?.MEPCurveType as CableTrayType ?? doc.Elements.OfType<CableTrayType>().FirstOrDefault() ?? throw new Exceptions.InvalidOperationException("There is no cable tray type in the model.");
             var level = (tpl?.ReferenceLevel ?? doc.Elements.OfType<Level>().FirstOrDefault()) ?? throw new Exceptions.InvalidOperationException("There is no level in the model.");
