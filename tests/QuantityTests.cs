@@ -141,4 +141,27 @@ public class QuantityTests
         Assert.Contains("Your offer request has been received.", output);
         Assert.StartsWith("L1|200|", Harness.Server.Offers.Last()["supportRowContents"]);
     }
+
+    [Fact]
+    public void Spreadsheet_EmptyCell_KeepsItsColumn()
+    {
+        TwoRuns();
+        // ADD ALL LINES after PLACE SUPPORTS lists the brackets too, with no line name.
+        Harness.Do("press QuantityForm.addPickedBtn", Pick("L1"), "press QuantityForm.placeSupportsBtn", "set LineSelectionForm.box_20_20 on",
+            "press LineSelectionForm.placeSupportsBtn", "press QuantityForm.addAllBtn", "press QuantityForm.excelBtn");
+        Assert.Contains(Rows(QuantityListFormItems.datagridCableTray), r => r["LineName"] == null);
+        string files = Path.Combine(Harness.Temp, "server", "files");
+        var sheet = MiniExcel.Query(Directory.GetFiles(files, "*.xlsx").OrderBy(File.GetLastWriteTimeUtc).Last(), sheetName: "Products").Cast<IDictionary<string, object>>().ToList();
+        Assert.All(sheet.Skip(1), r => Assert.StartsWith("Cable_Tray", (string)r["B"]));
+    }
+
+    [Fact]
+    public void QuantityWindow_InheritedFontIsScaledOnce()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        Harness.Do("click List_Opener");
+        Control grid = Session.FindControl("QuantityForm.productGrid");
+        Assert.Equal(grid.Parent.Font.Size, grid.Font.Size);
+    }
 }

@@ -209,4 +209,43 @@ public class StartTests
             foreach (string file in new[] { Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.5.addin"), Files.Addin_path + "VELVEREN_Cable_Tray_1.0.1.5.dll", Files.Addin_path + "Version.zip" }) File.Delete(file);
         }
     }
+
+    [Fact]
+    public void PVers_ManifestMissingOnServer_KeepsTheOldOne_ArchiveReplacesAnEarlierFile()
+    {
+        Harness.NewModel();
+        string data = Path.Combine(Harness.Temp, "partial"), plugin = "cabletray/structures/plugin/installation_files/2024";
+        string to = Path.Combine(data, plugin);
+        Directory.CreateDirectory(Path.Combine(to, "Version.zip"));
+        File.WriteAllText(Path.Combine(to, "version.txt"), "1.0.1.5");
+        File.WriteAllText(Path.Combine(to, "Version.zip", "VELVEREN_Cable_Tray_1.0.1.5.dll"), "new");
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var server = new StandInServer(data, data + "-work", port);
+        server.Start();
+        string addins = Path.GetDirectoryName(Files.Addin_path.TrimEnd(Path.DirectorySeparatorChar)), manifest = Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.4.addin");
+        string url = PlugIn_Info.Server_Url, kept = File.ReadAllText(manifest), dll = Files.Addin_path + "VELVEREN_Cable_Tray_1.0.1.5.dll";
+        // An earlier download left a file of the same name.
+        File.WriteAllText(dll, "old");
+        PlugIn_Info.Server_Url = server.BaseUrl;
+        Version.latest_version = "1.0.1.5";
+        Version.VersionCheck();
+        try
+        {
+            Harness.Do("click PVers");
+            Assert.Equal("new", File.ReadAllText(dll));
+            Assert.Equal(kept, File.ReadAllText(manifest));
+        }
+        finally
+        {
+            server.Stop();
+            PlugIn_Info.Server_Url = url;
+            Version.latest_version = Version.current_version;
+            Version.VersionCheck();
+            File.WriteAllText(manifest, kept);
+            foreach (string file in new[] { Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.5.addin"), dll, Files.Addin_path + "Version.zip" }) File.Delete(file);
+        }
+    }
 }

@@ -55,13 +55,15 @@ namespace ZalraRel.Commands
         {
             foreach (System.Windows.Forms.Control control in controls)
             {
-                control.Font = new System.Drawing.Font(control.Font.FontFamily,
-                                                        control.Font.Size * scaleFactor,
-                                                        control.Font.Style);
+                // Children go first, while a font they inherit is still the unscaled one, so each
+                // is scaled once.
                 if (control.HasChildren)
                 {
                     AdjustControlFonts(control.Controls, scaleFactor);
                 }
+                control.Font = new System.Drawing.Font(control.Font.FontFamily,
+                                                        control.Font.Size * scaleFactor,
+                                                        control.Font.Style);
             }
         }
     }

@@ -262,12 +262,11 @@ namespace ZalraRel.Commands
                 // the next line throws DivideByZeroException, which shows the dialog and returns
                 // 0.
                 double division = (double)pay / (double)payda;
-                // Whenever pay divides evenly by payda, 1 is returned, not the quotient:
-                // CustomRound(6, 3) gives 1, while CustomRound(7, 2) rounds 3.5 with banker's
-                // rounding to 4.
+                // Whenever pay divides evenly by payda, the quotient is returned: CustomRound(6, 3)
+                // gives 2, while CustomRound(7, 2) rounds 3.5 with banker's rounding to 4.
                 if (pay % payda == 0)
                 {
-                    return 1;
+                    return pay / payda;
                 }
                 return (int)Math.Round(division);
             }
@@ -552,12 +551,12 @@ namespace ZalraRel.Commands
                 try
                 {
                     // Zero counts as "not found yet", so an element whose EL_IPRate is really 0
-                    // adds to CheckParCount but leaves the field at 0, and the next element is
-                    // read again.
+                    // leaves the field at 0 without adding to CheckParCount, and the next element
+                    // is read again.
                     if (EL_IPRate.Equals(0))
                     {
                         EL_IPRate = element.LookupParameter("EL_IPRate").AsInteger();
-                        CheckParCount++;
+                        if (!EL_IPRate.Equals(0)) CheckParCount++;
                     }
                 }
                 catch (Exception) { }
@@ -567,7 +566,7 @@ namespace ZalraRel.Commands
                     if (EL_BusbarMaterial.Equals(0))
                     {
                         EL_BusbarMaterial = element.LookupParameter("EL_BusbarMaterial").AsInteger();
-                        CheckParCount++;
+                        if (!EL_BusbarMaterial.Equals(0)) CheckParCount++;
                     }
                 }
                 catch (Exception) { }
@@ -579,7 +578,7 @@ namespace ZalraRel.Commands
                     if (EL_BarCount.Equals(0.0))
                     {
                         EL_BarCount = element.LookupParameter("EL_BarCount").AsDouble();
-                        CheckParCount++;
+                        if (!EL_BarCount.Equals(0.0)) CheckParCount++;
                     }
                 }
                 catch (Exception) { }
@@ -978,10 +977,8 @@ namespace ZalraRel.Commands
                 {
                     if (neededParameters.Definition.Name.Equals("LineId"))
                     {
-                        // AsString can return null for an unset parameter; the null Length throws,
-                        // is caught, and the check for an empty LineId is skipped without setting
-                        // the flag.
-                        int length = neededParameters.AsString().Length;
+                        // AsString returns null for an unset parameter, which counts as empty.
+                        int length = (neededParameters.AsString() ?? string.Empty).Length;
                         if (length.Equals(0))
                         {
                             SetandControl = true;
@@ -998,10 +995,8 @@ namespace ZalraRel.Commands
                 {
                     if (neededParameters.Definition.Name.Equals("EL_NominalCurrentCode"))
                     {
+                        // An unset code reads as 0, so an unset or zero code sets the flag.
                         int length = neededParameters.AsInteger();
-                        // The text form of an int always has at least one character, so this test
-                        // never succeeds and the ampere code never sets the flag.
-                        length = length.ToString().Length;
                         if (length.Equals(0))
                         {
                             length = neededParameters.AsInteger();
@@ -1023,9 +1018,8 @@ namespace ZalraRel.Commands
                 {
                     if (neededParameters.Definition.Name.Equals("EL_NominalCurrent"))
                     {
-                        // A double's text form is never empty, so this branch never sets the flag.
-                        int length = neededParameters.AsDouble().ToString().Length;
-                        if (length.Equals(0))
+                        // An unset current reads as 0, so an unset or zero current sets the flag.
+                        if (neededParameters.AsDouble().Equals(0.0))
                         {
                             SetandControl = true;
                             break;

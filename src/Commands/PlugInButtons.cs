@@ -125,7 +125,10 @@ namespace ZalraRel.Commands
                             }
                         }
                     }
-                    AllButtons[i].ComboBox.Current = AllButtons[i].ComboBox.GetItems()[firstIndex];
+                    if (!isFirstTime)
+                    {
+                        AllButtons[i].ComboBox.Current = AllButtons[i].ComboBox.GetItems()[firstIndex];
+                    }
                     break;
                 }
             }

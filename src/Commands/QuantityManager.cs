@@ -2,6 +2,7 @@ using MaterialSkin.Controls;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net;
 using System.Net.Http;
 using System.Windows.Forms;
 
@@ -186,7 +187,7 @@ namespace ZalraRel.Commands
                             {
                                 try
                                 {
-                                    rowContent = rowContent + dataGridView.Rows[i].Cells[j].Value.ToString() + "|";
+                                    rowContent = rowContent + dataGridView.Rows[i].Cells[j].Value?.ToString() + "|";
                                 }
                                 catch
                                 {
@@ -197,7 +198,7 @@ namespace ZalraRel.Commands
                             {
                                 try
                                 {
-                                    rowContent = rowContent + dataGridView.Rows[i].Cells[j].Value.ToString();
+                                    rowContent = rowContent + dataGridView.Rows[i].Cells[j].Value?.ToString();
                                 }
                                 catch
                                 {
@@ -223,7 +224,7 @@ namespace ZalraRel.Commands
                             {
                                 try
                                 {
-                                    supportRowContent = supportRowContent + supportView.Rows[i].Cells[j].Value.ToString() + "|";
+                                    supportRowContent = supportRowContent + supportView.Rows[i].Cells[j].Value?.ToString() + "|";
                                 }
                                 catch
                                 {
@@ -234,7 +235,7 @@ namespace ZalraRel.Commands
                             {
                                 try
                                 {
-                                    supportRowContent = supportRowContent + supportView.Rows[i].Cells[j].Value.ToString();
+                                    supportRowContent = supportRowContent + supportView.Rows[i].Cells[j].Value?.ToString();
                                 }
                                 catch
                                 {
@@ -262,12 +263,12 @@ namespace ZalraRel.Commands
                             //If column isn't last
                             if (!j.Equals(dataGridView.Columns.Count - 1))
                             {
-                                rowContent = rowContent + dataGridView.Rows[i].Cells[j].Value.ToString() + "|";
+                                rowContent = rowContent + dataGridView.Rows[i].Cells[j].Value?.ToString() + "|";
                             }
                             //If column is last
                             else
                             {
-                                rowContent = rowContent + dataGridView.Rows[i].Cells[j].Value.ToString();
+                                rowContent = rowContent + dataGridView.Rows[i].Cells[j].Value?.ToString();
                             }
                         }
                     }
@@ -316,13 +317,13 @@ namespace ZalraRel.Commands
         private void SentRequest()
         {
             string loginParams = "key=API_KEY_PLACEHOLDER" +
-                "&email=" + ZalraRel.App.Client_Name +
-                "&columnContents=" + columnContent +
-                "&rowContents=" + rowContent +
-                "&plugIn=" + plugInName + "|" + GetAssemblyVersion() +
+                "&email=" + WebUtility.UrlEncode(ZalraRel.App.Client_Name) +
+                "&columnContents=" + WebUtility.UrlEncode(columnContent) +
+                "&rowContents=" + WebUtility.UrlEncode(rowContent) +
+                "&plugIn=" + WebUtility.UrlEncode(plugInName + "|" + GetAssemblyVersion()) +
                 "&forOffer=" + forOffer.ToString() +
-                "&supportColumnContent=" + supportColumnContent +
-                "&supportRowContents=" + supportRowContent;
+                "&supportColumnContent=" + WebUtility.UrlEncode(supportColumnContent) +
+                "&supportRowContents=" + WebUtility.UrlEncode(supportRowContent);
 
             string rt = Helper.Sorgu(host, loginParams);
             if (forOffer)

@@ -73,15 +73,17 @@ namespace ZalraRel.Commands
             string url = PlugIn_Info.Server_Url + @"/cabletray/structures/plugin/installation_files/" + ZalraRel.App.revitversion+ @"/VELVEREN_Cable_Tray_" + latest_version + ".addin";
             var path = Path.GetFullPath(Path.Combine(App.UI.Files.Addin_path, "..")) + Path.DirectorySeparatorChar;
             var filename = "VELVEREN_Cable_Tray_" + latest_version + ".addin";
-            if (System.IO.File.Exists(path + @"VELVEREN_Cable_Tray_" + current_version + ".addin"))
-            {
-                System.IO.File.Delete(path + @"VELVEREN_Cable_Tray_" + current_version + ".addin");
-            }
             try
             {
-                WebClient client = new WebClient();
-                client.DownloadFile(url, path + filename);
-                client.Dispose();
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(url, path + filename);
+                }
+                // The old manifest goes only once the new one is there.
+                if (System.IO.File.Exists(path + @"VELVEREN_Cable_Tray_" + current_version + ".addin"))
+                {
+                    System.IO.File.Delete(path + @"VELVEREN_Cable_Tray_" + current_version + ".addin");
+                }
             }
             catch (Exception ex2)
             {
@@ -98,12 +100,25 @@ namespace ZalraRel.Commands
             }
             try
             {
-                WebClient client = new WebClient();
-                client.DownloadFile(url, path + fileName);
-                client.Dispose();
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(url, path + fileName);
+                }
                 try
                 {
-                    ZipFile.ExtractToDirectory(path + fileName, path);
+                    // Files the archive holds replace those of the same name already in the folder.
+                    using (ZipArchive archive = ZipFile.OpenRead(path + fileName))
+                    {
+                        foreach (ZipArchiveEntry entry in archive.Entries.Where(e => e.Name.Length > 0))
+                        {
+                            string file = Path.GetFullPath(Path.Combine(path, entry.FullName));
+                            if (file.StartsWith(Path.GetFullPath(path)))
+                            {
+                                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                                entry.ExtractToFile(file, true);
+                            }
+                        }
+                    }
                 }
                 catch
                 {
