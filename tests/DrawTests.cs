@@ -72,6 +72,48 @@ public class DrawTests
     }
 
     [Fact]
+    public void Create_ProductTypeMissingInProject_SaysSo_NextDrawWorks()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        using (Transaction tr = new Transaction(Doc, "remove KKS"))
+        {
+            tr.Start();
+            Doc.Delete(new FilteredElementCollector(Doc).OfClass(typeof(CableTrayType)).First(t => t.Name.Contains("VELVEREN_KKS")).Id);
+            tr.Commit();
+        }
+        Harness.Do("click ProductSelection_Opener", "press ProductSelection.VELVEREN_KKS", "set ProductSelection.velverenRadioButton1 on",
+            "set ProductSelection.textBox2 K1", "press ProductSelection.CREATE", "draw 0,0,0 3000,0,0");
+        Assert.Contains(StandInHost.Dialogs, d => d.Contains("Cable tray could not be created!"));
+        Assert.Empty(Trays());
+        Draw("L1", "velverenRadioButton1", "0,2000,0", "3000,2000,0");
+        Assert.Equal("L1", P(Trays().Single(), "Line Name"));
+    }
+
+    [Fact]
+    public void Create_ServerUnreachable_DrawsWithTheLocalTables()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        string url = ZalraRel.Commands.PlugIn_Info.Server_Url;
+        bool flag = ZalraRel.Commands.Helper.flag;
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        try
+        {
+            Harness.Do("click ProductSelection_Opener", "press ProductSelection.VELVEREN_UKS", "set ProductSelection.velverenRadioButton1 on", "set ProductSelection.textBox2 L1");
+            ZalraRel.Commands.PlugIn_Info.Server_Url = "http://127.0.0.1:" + port;
+            ZalraRel.Commands.Helper.flag = false;
+            Harness.Do("press ProductSelection.CREATE", "draw 0,0,0 3000,0,0 3000,3000,0");
+        }
+        finally { ZalraRel.Commands.PlugIn_Info.Server_Url = url; ZalraRel.Commands.Helper.flag = flag; }
+        Assert.Equal(2, Trays().Count);
+        Assert.All(Trays(), t => Assert.Equal("L1", P(t, "Line Name")));
+    }
+
+    [Fact]
     public void Filters_EnableOnlyMatchingCards()
     {
         Harness.NewModel();

@@ -84,6 +84,38 @@ public class EditTests
     }
 
     [Fact]
+    public void EditForm_SingleOption_PicksOnTwoLines_ReductionsJoinTheirOwnLine()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        CableTray one = Run("L1", "VELVEREN_UKS", "0,0,0", "7000,0,0", "7000,5000,0").OfType<CableTray>().First();
+        CableTray two = Run("L2", "VELVEREN_UKS", "0,9000,0", "7000,9000,0", "7000,14000,0").OfType<CableTray>().First();
+        Harness.Do("click EditForm_Opener", "set EditForm.velverenRadioButton1 on", "set EditForm.velverenCombobox1 75",
+            "set EditForm.velverenCombobox2 400", "press EditForm.materialButton1", "pick " + Id(one) + " " + Id(two));
+        List<string> lines = new FilteredElementCollector(Harness.Session.Document).OfClass(typeof(FamilyInstance))
+            .Where(e => ((FamilyInstance)e).Symbol.FamilyName.Contains("REDUCTION")).Select(e => e.LookupParameter("kontrol").AsString()).Distinct().ToList();
+        Assert.Equal(new[] { one, two }.Select(t => t.LookupParameter("kontrol").AsString()).OrderBy(k => k), lines.OrderBy(k => k));
+    }
+
+    [Fact]
+    public void DrawAndEdit_CommaCulture_KeepFractionalThickness()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            List<CableTray> trays = Run("L1", "VELVEREN_UKS", "0,0,0", "7000,0,0").OfType<CableTray>().ToList();
+            Assert.Equal(1.5, Mm(trays.Single(), "Thickness"));
+            Harness.Do("click EditForm_Opener", "set EditForm.velverenRadioButton1 on", "set EditForm.velverenCombobox2 400",
+                "set EditForm.velverenCombobox3 1.2", "press EditForm.materialButton1", "pick " + Id(trays[0]));
+            Assert.Equal(new[] { 400, 40, 1.2 }, new[] { "Width", "Height", "Thickness" }.Select(p => Mm(trays[0], p)));
+        }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+    }
+
+    [Fact]
     public void FindName_GivesEachProductOfTheElementsOnce()
     {
         Harness.NewModel();

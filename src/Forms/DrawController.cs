@@ -4,6 +4,7 @@ using Autodesk.Revit.DB.Events;
 using EAEbus.EAEall;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ZalraRel.Commands.App.UI;
 
 namespace ZalraRel.Forms
@@ -57,7 +58,7 @@ namespace ZalraRel.Forms
                     {
                         element.LookupParameter("kontrol")?.Set(lineId);
                         element.LookupParameter("Line Name")?.Set(PROGRESS_OF_SELECTIONS.LineName);
-                        element.LookupParameter("Thickness")?.Set(Convert.ToDouble(PROGRESS_OF_SELECTIONS.SelectedProduct_Thickness) * 9.84251968503937 / 3000);
+                        element.LookupParameter("Thickness")?.Set(Convert.ToDouble(PROGRESS_OF_SELECTIONS.SelectedProduct_Thickness, CultureInfo.InvariantCulture) * 9.84251968503937 / 3000);
                     }
                 }
                 if (RefElement.refEle != null && RefElement.refEle.IsValidObject)

@@ -39,6 +39,7 @@ namespace ZalraRel.Forms
             doc = uidoc.Document;
             Transaction tr = new Transaction(doc, "Edit");
 
+            news.Clear();
             // Subscribed before the transaction, so reducer fittings added while sizes change are
             // collected into news.
             app.DocumentChanged += new EventHandler<DocumentChangedEventArgs>(OnDocumentChanged4Create);
@@ -87,6 +88,8 @@ namespace ZalraRel.Forms
                     {
                         // A line is every cable tray whose "kontrol" string equals the picked
                         // element's.
+                        cableList.Clear();
+                        instances.Clear();
                         foreach (Element a in new FilteredElementCollector(doc).OfClass(typeof(CableTray)).Where(a => a.LookupParameter("kontrol").AsString() == ele.LookupParameter("kontrol").AsString()))
                         {
                             cableList.Add(a);
@@ -108,11 +111,19 @@ namespace ZalraRel.Forms
                     else { LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), Language.Query("Please Select an Element which created by the VELVEREN Cable Tray PlugIn!"), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc.")); }
                 }
             }
-            catch { }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException) { }
+            catch (Exception ex)
+            {
+                tr.RollBack();
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), Language.Query("Sizes could not be changed!") + " " + ex.Message, Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+            }
 
-            // A cancelled pick or any failure above ends in the empty catch, and changes made
-            // before it are still committed.
-            tr.Commit();
+            // A cancelled pick commits nothing changed; any other failure above has rolled back
+            // every change and told the user.
+            if (tr.GetStatus() == TransactionStatus.Started)
+            {
+                tr.Commit();
+            }
 
    
 
@@ -183,11 +194,11 @@ namespace ZalraRel.Forms
                 foreach (FamilyInstance fi in news)
                 {
                     Parameter para = fi.LookupParameter("kontrol");
-                    // In single mode, every new reducer gets the first pick's value, even when the
-                    // picks span several lines.
+                    // In single mode the picks may span several lines, so each new reducer gets the
+                    // value of an element it is connected to.
                     if (ChangeSizeToll.flag)
                     {
-                        para.Set(doc.GetElement(eleList.First()).LookupParameter("kontrol").AsString());
+                        para.Set(Helper.GetConnectors(fi).Cast<Connector>().SelectMany(c => c.AllRefs.Cast<Connector>()).Select(c => c.Owner.LookupParameter("kontrol")?.AsString()).FirstOrDefault(k => !string.IsNullOrEmpty(k)));
                     }
                     else
                     {

@@ -5,6 +5,7 @@ using MaterialSkin.Controls;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace ZalraRel.Forms
@@ -64,9 +65,9 @@ namespace ZalraRel.Forms
                 ChangeSizeToll.flag = true;
             }
             else { ChangeSizeToll.flag = false; }
-            ChangeSizeToll.height = Convert.ToDouble(velverenCombobox1.Text);
-            ChangeSizeToll.width = Convert.ToDouble(velverenCombobox2.Text);
-            ChangeSizeToll.tickhness = Convert.ToDouble(velverenCombobox3.Text);
+            ChangeSizeToll.height = Convert.ToDouble(velverenCombobox1.Text, CultureInfo.InvariantCulture);
+            ChangeSizeToll.width = Convert.ToDouble(velverenCombobox2.Text, CultureInfo.InvariantCulture);
+            ChangeSizeToll.tickhness = Convert.ToDouble(velverenCombobox3.Text, CultureInfo.InvariantCulture);
             // Raise only queues the handler, so the static values must be set before it.
             xx.Raise();
 

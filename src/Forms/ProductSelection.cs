@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.UI;
@@ -23,10 +24,9 @@ namespace ZalraRel.Forms
 		private Autodesk.Revit.DB.Document d;
 
 		/// <summary>
-		/// Static, so the list is shared by every instance of this form and outlives a closed
-		/// window.
+		/// The cards of this window only, in the order they were created.
 		/// </summary>
-		private static List<Panel> cards = new List<Panel>();
+		private List<Panel> cards = new List<Panel>();
 
 		private IContainer components;
 
@@ -108,7 +108,7 @@ namespace ZalraRel.Forms
 			panel.Cursor = Cursors.Hand;
 			panel.AccessibleName = material_type_id + "|" + productName;
 			panel.AccessibleDescription = cabletray_type_id;
-			// The text after '|' is the card's position in the static cards list at creation time.
+			// The text after '|' is the card's position in the cards list at creation time.
 			// SelectCard matches it against indexes into cards, so cards must only ever be
 			// appended in this order.
 			panel.AccessibleDefaultActionDescription = service_Type_id + "|" + cards.Count().ToString();
@@ -351,8 +351,9 @@ namespace ZalraRel.Forms
 			IOrderedEnumerable<int> orderedEnumerable2 = from n in list2.Select((string n) => int.Parse(n))
 				orderby n
 				select n;
-			// double.Parse and the later ToString use the current culture's decimal separator.
-			IOrderedEnumerable<double> orderedEnumerable3 = from n in list3.Select((string n) => double.Parse(n))
+			// The tables write thickness with a dot, so parsing and the later ToString use the
+			// invariant culture.
+			IOrderedEnumerable<double> orderedEnumerable3 = from n in list3.Select((string n) => double.Parse(n, CultureInfo.InvariantCulture))
 				orderby n
 				select n;
 			foreach (int item2 in orderedEnumerable)
@@ -365,7 +366,7 @@ namespace ZalraRel.Forms
 			}
 			foreach (double item4 in orderedEnumerable3)
 			{
-				velverenCombobox6.Items.Add(item4.ToString());
+				velverenCombobox6.Items.Add(item4.ToString(CultureInfo.InvariantCulture));
 			}
 		}
 

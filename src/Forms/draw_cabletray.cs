@@ -63,14 +63,21 @@ namespace ZalraRel.Forms
             // the first success in the session.
             if (!ZalraRel.Commands.Helper.flag)
             {
-                WebRequest request = WebRequest.Create(ftp_Excels);
-                request.Credentials = CredentialCache.DefaultCredentials;
-                // One second timeout; a slow or failed response throws here, and nothing around
-                // this block catches it.
-                request.Timeout = 1000;
-                WebResponse response = request.GetResponse();
-                DateTime lastModified = ((HttpWebResponse)response).LastModified;
-                response.Close();
+                DateTime lastModified = DateTime.MinValue;
+                try
+                {
+                    WebRequest request = WebRequest.Create(ftp_Excels);
+                    request.Credentials = CredentialCache.DefaultCredentials;
+                    // One second timeout; a slow or failed response keeps the local tables and
+                    // the tray is still created.
+                    request.Timeout = 1000;
+                    WebResponse response = request.GetResponse();
+                    lastModified = ((HttpWebResponse)response).LastModified;
+                    response.Close();
+                }
+                catch (WebException)
+                {
+                }
                 FileInfo fileInfo = new FileInfo(localPath + "LookUpTables.zip");
                 DateTime localFileTime = fileInfo.LastWriteTime;
                 // Refresh only when the server copy is newer than the local zip's write time.
@@ -116,6 +123,7 @@ namespace ZalraRel.Forms
                 }
             }
 
+            Transaction tr1 = null;
             try
             {
 
@@ -164,7 +172,7 @@ namespace ZalraRel.Forms
 
 
 
-                Transaction tr1 = new Transaction(document, $"22");
+                tr1 = new Transaction(document, $"22");
                 tr1.Start();
 
 
@@ -174,7 +182,7 @@ namespace ZalraRel.Forms
          .First() as Level;
 
                 // If no type matched, getTrayType is null and this throws; the catch below then
-                // skips creation, yet the draw command is still posted.
+                // rolls back, tells the user and posts no draw command.
                 newCableTray = CableTray.Create(document, getTrayType.Id, new XYZ(0, 0, 0), new XYZ(1, 0, 0), level.Id);
                 RefElement.refEle = newCableTray;
                 // Tray placed from origin one foot along X on the first level found; width and
@@ -187,13 +195,18 @@ namespace ZalraRel.Forms
             }
             catch
             {
-
-
+                if (tr1 != null && tr1.GetStatus() == TransactionStatus.Started)
+                {
+                    tr1.RollBack();
+                }
+                ZalraRel.Commands.LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, ZalraRel.Commands.Language.Query("Information"), ZalraRel.Commands.Language.Query("Cable tray could not be created! Please check that the selected product's cable tray type and a level exist in the project."),
+                           ZalraRel.Commands.Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+                return;
             }
 
 
 
-            // Posted outside the try, so the drawing tool opens whether or not a tray was created.
+            // Posted only once the reference tray is created.
             RevitCommandId commandId = RevitCommandId.LookupPostableCommandId(PostableCommand.CableTray);
 
             DrawController.drawId = commandId.Id;
@@ -238,12 +251,12 @@ namespace ZalraRel.Forms
                       familyDoc.OwnerFamily.Id);
                     if (!manager.IsValidObject)
                     {
+                        familyDoc.Close(false);
                         break;
                     }
-                    // The transaction is opened on the project document while the import targets
-                    // the family document.
+                    // The import edits the family document, so the transaction is opened there.
                     Transaction familyTransaction =
-                     new Transaction(doc, "New Sizelist");
+                     new Transaction(familyDoc, "New Sizelist");
                     familyTransaction.Start("New Sizelist");
                     FamilySizeTableErrorInfo err = new FamilySizeTableErrorInfo();
                     manager.ImportSizeTable(familyDoc, file, err);
@@ -255,6 +268,7 @@ namespace ZalraRel.Forms
                     ZalraRel.Commands.App.UI.FamilyOption fo = new ZalraRel.Commands.App.UI.FamilyOption();
                     // Overwrite behaviour on reload comes from FamilyOption.
                     familyDoc.LoadFamily(doc, fo);
+                    familyDoc.Close(false);
 
 
                     break;

@@ -127,7 +127,7 @@ namespace ZalraRel.Forms.Components
                 // Opens the web page
                 Process.Start(new ProcessStartInfo
                 {
-                    FileName = "https://www.vendor.example/",
+                    FileName = webpageLink,
                     UseShellExecute = true
                 });
             }
