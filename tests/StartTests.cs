@@ -237,6 +237,7 @@ public class StartTests
             Harness.Do("click PVers");
             Assert.Equal("new", File.ReadAllText(dll));
             Assert.Equal(kept, File.ReadAllText(manifest));
+            Assert.DoesNotContain(StandInHost.Dialogs, d => d.Contains("New version of plugin downloaded"));
         }
         finally
         {

@@ -85,9 +85,10 @@ namespace ZalraRel.Commands
                     System.IO.File.Delete(path + @"VELVEREN_Cable_Tray_" + current_version + ".addin");
                 }
             }
-            catch (Exception ex2)
+            catch (Exception)
             {
-                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex2.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+                // PVers shows the error, and no success follows.
+                throw;
             }
         }
         public static void DownloadNewVersionFiles(string fileName = "Version.zip")
@@ -124,9 +125,10 @@ namespace ZalraRel.Commands
                 {
                 }
             }
-            catch (Exception ex2)
+            catch (Exception)
             {
-                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex2.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+                // PVers shows the error, and no success follows.
+                throw;
             }
         }
 
