@@ -55,6 +55,33 @@ public class ListTests
     }
 
     [Fact]
+    public void ListWindow_AllRuns_StraightRunFirst_ListsTheLaterRuns()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        Run("L2", "0,9000,0", "3500,9000,0");
+        Run("L1", "0,0,0", "7000,0,0", "7000,5000,0");
+        Harness.Do("click ListForm_Opener", "press List_Form.allLinesButton");
+        Assert.Equal(new[] { "L2", "L1" }, Rows().Select(r => r[0]).Distinct());
+    }
+
+    [Fact]
+    public void ListWindow_AllRuns_LookupTableMissing_ShowsTheError()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        Run("L1", "0,0,0", "7000,0,0", "7000,5000,0");
+        string modules = Path.Combine(ZalraRel.Commands.App.UI.Files.Addin_path + "Excel", "modules.txt");
+        File.Move(modules, modules + ".off");
+        string output;
+        try { output = Harness.Do("click ListForm_Opener", "press List_Form.allLinesButton", "press List_Form.selectedLineButton"); }
+        finally { File.Move(modules + ".off", modules); }
+        // The error is shown once; the pick the user does not make (Esc) shows nothing.
+        Assert.Single(output.Split('\n'), l => l.StartsWith("[MessageBox]") && l.Contains("modules.txt"));
+        Assert.DoesNotContain("OperationCanceledException", output);
+    }
+
+    [Fact]
     public void ThemeSwitch_IsKeptForTheNextForm()
     {
         Harness.NewModel();

@@ -153,7 +153,12 @@ namespace ZalraRel.Forms
                     }
                 }
             }
-            catch { }
+            // Esc during the pick ends the request without a message.
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException) { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.ToString());
+            }
         }
 
         private void ListAdd(List<Element> elements)
@@ -233,6 +238,8 @@ namespace ZalraRel.Forms
                 }
             }
 
+            // A run without fittings adds no rows here.
+            if (elements.Count == 0) return;
             // The same kontrol value is added again for the fittings of this run.
             GetPanel.guids.Add(elements.First().LookupParameter(Language.Query("kontrol")).AsString());
             string[] vs = new string[elements.Count];
@@ -281,7 +288,7 @@ namespace ZalraRel.Forms
                     productname = elements[i].LookupParameter(Language.Query("G_ProductCode")).AsString();
                     // This parse only checks the format. A code that is missing or not an integer
                     // is shown as "Special".
-                    Convert.ToInt32(productname);
+                    int.Parse(productname);
                 }
                 catch
                 {

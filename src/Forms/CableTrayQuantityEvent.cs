@@ -44,7 +44,7 @@ namespace ZalraRel.Forms
                 uidoc = ap.ActiveUIDocument;
                 doc = uidoc.Document;
 
-                // Any exception in the three branches is swallowed by the outer catch, so the
+                // Any exception in the three branches is shown by the outer catch, and the
                 // support generation and form display below still run for cases 1 and 2.
                 if (QuantityListFormItems.InsertCase.Equals(1))
                 {
@@ -105,9 +105,9 @@ namespace ZalraRel.Forms
                     lineSelectionForm.Show();
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
             }
             // Runs after the try block on purpose, so supports are regenerated from whatever rows
             // the grid holds even when collection failed or the pick was cancelled.
@@ -227,9 +227,10 @@ namespace ZalraRel.Forms
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 ContinueProcess = false;
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
             }
         }
         /// <summary>

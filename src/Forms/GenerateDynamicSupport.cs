@@ -525,10 +525,11 @@ namespace ZalraRel.Forms
         /// <summary>
         /// The editing control is not bound to a row, so the row comes from CurrentCell. The
         /// combo's SelectedItem is read because the cell Value is not committed until editing ends.
+        /// The grid reuses that control for the type cells too, so it acts only on a distance cell.
         /// </summary>
         private void SupportDistance_Changed(object sender, EventArgs e)
         {
-            if (QuantityListFormItems.datagridSupport.CurrentCell == null) return;
+            if (QuantityListFormItems.datagridSupport.CurrentCell == null || QuantityListFormItems.datagridSupport.CurrentCell.ColumnIndex != QuantityListFormItems.datagridSupport.Columns["supportDistance"].Index) return;
 
             if (sender is DataGridViewComboBoxEditingControl comboBox)
             {
@@ -550,11 +551,12 @@ namespace ZalraRel.Forms
         }
         /// <summary>
         /// The new type comes from the combo, while the distance comes from the committed cell.
-        /// sapCode is overwritten only when a type with that name exists.
+        /// sapCode is overwritten only when a type with that name exists. The grid reuses the editing
+        /// control for the distance cells too, so it acts only on a type cell.
         /// </summary>
         private void SupportName_Changed(object sender, EventArgs e)
         {
-            if (QuantityListFormItems.datagridSupport.CurrentCell == null) return;
+            if (QuantityListFormItems.datagridSupport.CurrentCell == null || QuantityListFormItems.datagridSupport.CurrentCell.ColumnIndex != QuantityListFormItems.datagridSupport.Columns["supportType"].Index) return;
 
             DataGridView gridView = QuantityListFormItems.datagridSupport;
             int row_index = gridView.CurrentCell.RowIndex;
