@@ -71,6 +71,25 @@ public class SplitJoinTests
         Assert.Equal("L1", DrawTests.P(piece, "Line Name"));
     }
 
+    /// <summary>
+    /// A 6000 mm tray, two pieces long but a hair over in feet, split after a wider run was drawn.
+    /// </summary>
+    [Fact]
+    public void Split_WholeNumberOfPieces_AfterAWiderRun_GivesThosePiecesInTheTraysSize()
+    {
+        Harness.NewModel();
+        Harness.SignIn();
+        DrawTests.Draw("L1", "velverenRadioButton1", "9000,0,0", "15000,0,0");
+        CableTray tray = DrawTests.Trays().Single();
+        Harness.Do("click ProductSelection_Opener", "press ProductSelection.VELVEREN_UKS", "set ProductSelection.velverenCombobox5 400",
+            "set ProductSelection.velverenRadioButton1 on", "set ProductSelection.textBox2 L2", "press ProductSelection.CREATE", "draw 0,5000,0 3000,5000,0");
+        Harness.Do("click Split", "pick " + tray.Id);
+        List<CableTray> pieces = DrawTests.Trays().Where(t => DrawTests.P(t, "Line Name") == "L1").ToList();
+        Assert.Equal(new double[] { 3000, 3000 }, pieces.Select(Mm));
+        Assert.Contains(pieces[1].Id, Links(pieces[0]));
+        Assert.All(pieces, t => Assert.Equal(200, t.Width * 304.8, 6));
+    }
+
     [Fact]
     public void Split_RefusesElementsNotDrawnByTheAddIn()
     {

@@ -80,8 +80,8 @@ namespace ZalraRel.Commands.App.UI
                                 List<Element> elementListFirstsMajic = new List<Element>();
 
                                 // All creation, disconnection and deletion happens in this one
-                                // transaction. Failures inside are swallowed, so the commit still
-                                // runs with whatever was done.
+                                // transaction. A failure inside rolls it all back and is reported
+                                // as the command's failure.
                                 Transaction ts = new Transaction(doc, "12");
                                 ts.Start();
 
@@ -132,9 +132,12 @@ namespace ZalraRel.Commands.App.UI
                                         SplitMethod();
                                     }
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
-
+                                    ts.RollBack();
+                                    Flag.splitHandler = false;
+                                    message = ex.Message;
+                                    return Autodesk.Revit.UI.Result.Failed;
                                 }
                                 // Every piece collected during the walks and merges is deleted. A
                                 // failure on one piece, for example when it is already gone, does
@@ -352,8 +355,7 @@ namespace ZalraRel.Commands.App.UI
 				while (true)
 				{
 					// The first tray type whose name equals the start piece's name is used. With
-					// no match, ElementAt eventually throws; the outer catch then leaves the join
-					// undone and nothing new is added to the delete list.
+					// no match, ElementAt eventually throws, and Execute rolls the join back.
 					if (new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(sayac2330).Name == ElementInfo.conFirstElement.Name)
 					{
 						curType = new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(sayac2330);
@@ -549,7 +551,7 @@ namespace ZalraRel.Commands.App.UI
 			}
 			catch
 			{
-
+				throw;
 			}
 
 		}
@@ -641,9 +643,9 @@ namespace ZalraRel.Commands.App.UI
 									{
 										ElementInfo.conLastElement = connected.Owner;
 										ElementInfo.connected = connected;
-										// flag2 is the class field, not a local. Once it is set
-										// here it stays true for later calls and breaks their
-										// loops early.
+										// flag2 is the class field, not a local; TMod clears it
+										// at its start, so a value from an earlier call does not
+										// break this walk early.
 										flag2 = true;
 										flag3 = true;
 										break;
@@ -946,7 +948,7 @@ namespace ZalraRel.Commands.App.UI
 			}
 			catch
 			{
-
+				throw;
 			}
 			return null;
 

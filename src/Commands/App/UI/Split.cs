@@ -122,7 +122,8 @@ namespace ZalraRel.Commands.App.UI
                             List<Element> carp = new List<Element>();
 
                             // All pieces, joins and deletions are made in one transaction, so the
-                            // whole run is committed together.
+                            // whole run is committed together, or rolled back together when one
+                            // tray fails.
                             Transaction transaction = new Transaction(doc, "12");
                             transaction.Start();
 
@@ -130,7 +131,17 @@ namespace ZalraRel.Commands.App.UI
                             {
                                 cableArray.Add(elementListFirsts[i]);
 
-                                SplitMethod(elementListFirsts[i]);
+                                try
+                                {
+                                    SplitMethod(elementListFirsts[i]);
+                                }
+                                catch (Exception ex)
+                                {
+                                    transaction.RollBack();
+                                    Flag.splitHandler = false;
+                                    message = ex.Message;
+                                    return Result.Failed;
+                                }
 
                                 cableArray.Clear();
                                 idSsProcess.Clear();
@@ -289,7 +300,7 @@ namespace ZalraRel.Commands.App.UI
 
                 // Searches the cable tray types in the cable tray category for one whose name
                 // equals the element's name. The loop only ends on a match; if there is none,
-                // ElementAt throws, and the outer catch skips this tray.
+                // ElementAt throws, and Execute rolls the split back.
                 while (true)
                 {
                     if (new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(-2008130))).ElementAt(i).Name == e.Name)
@@ -368,7 +379,7 @@ namespace ZalraRel.Commands.App.UI
 
                 bool pass = false;
                 // Fills ElementInfo with this tray's two end connectors; the code below assumes
-                // both are non-null, otherwise the outer catch skips the tray.
+                // both are non-null, otherwise Execute rolls the split back.
                 CableArray();
 
                 Connector con = ElementInfo.myConnector;
@@ -566,18 +577,18 @@ namespace ZalraRel.Commands.App.UI
 
                     }
 
-                    // Copies offsets, the kontrol, Line Name and Thickness values, and the view
-                    // line colour from the original onto the new piece.
+                    // Copies sizes, offsets, the kontrol, Line Name and Thickness values, and the
+                    // view line colour from the original onto the new piece.
                     kontrol(doc, e, ducttt);
 
 
 
                 }
 
-                // Exact floating-point test: a remainder piece from the last full piece's end to
-                // the far connector is added whenever the length is not an exact multiple of
-                // width, so the pieces always reach the original end.
-                if (length % width != 0)
+                // A remainder piece from the last full piece's end to the far connector is added
+                // whenever what is left is longer than Revit's shortest curve, so the pieces reach
+                // the original end; floating-point noise on a whole multiple of width is not.
+                if (length % width > app.ShortCurveTolerance)
                 {
                     ducttt = CableTray.Create(doc, cableTrayType.Id, newDuctEnd1, ElementInfo.connected.Origin, myBaseMEPSystemtype);
                     newDucts.Add(ducttt);
@@ -720,7 +731,10 @@ namespace ZalraRel.Commands.App.UI
                 // when the first one is missing, the last is appended.
                 if (ElementInfo.conFirstElement == null)
                 {
-                    newDucts.Add(ElementInfo.conLastElement);
+                    if (ElementInfo.conLastElement != null)
+                    {
+                        newDucts.Add(ElementInfo.conLastElement);
+                    }
                 }
                 else if (ElementInfo.conLastElement == null)
                 {
@@ -757,8 +771,7 @@ namespace ZalraRel.Commands.App.UI
                 elementListControlDuct.Add(newDuct);
 
                 // Sp = 1 marks the pieces, and the neighbours too, so that the collector in
-                // Execute leaves them out of later runs. A null entry throws here and stops the
-                // marking.
+                // Execute leaves them out of later runs.
                 foreach (var item in newDucts)
                 {
                     item.LookupParameter("Sp").Set(1);
@@ -767,7 +780,7 @@ namespace ZalraRel.Commands.App.UI
             }
             catch
             {
-
+                throw;
             }
             return null;
         }
@@ -858,9 +871,9 @@ namespace ZalraRel.Commands.App.UI
             else if (fi is FamilyInstance)
             {
                 transform = (fi as FamilyInstance).GetTransform();
-                // The category id is negated before the comparison, which becomes num and is
-                // stored as elem_my_type.
-                if (is_element_of_category(fi, (BuiltInCategory)(-(int)BuiltInCategory.OST_CableTray)))
+                // Cable tray fittings get type 1 and other family instances type 2, stored as
+                // elem_my_type.
+                if (is_element_of_category(fi, BuiltInCategory.OST_CableTrayFitting))
                 {
                     connectorSet = (fi as FamilyInstance).MEPModel.ConnectorManager.Connectors;
                     num = 1;
@@ -934,6 +947,10 @@ namespace ZalraRel.Commands.App.UI
             startOffset.Set(num1);
 
             endOffset1.Set(num2);
+
+            instance.get_Parameter(BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM).Set(duct.get_Parameter(BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM).AsDouble());
+
+            instance.get_Parameter(BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM).Set(duct.get_Parameter(BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM).AsDouble());
 
             startOffset = instance.LookupParameter("kontrol");
 
