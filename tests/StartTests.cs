@@ -90,6 +90,11 @@ public class StartTests
         Assert.Equal("1", Helper.Query_of_User());
         Assert.Equal((string)account["email"], File.ReadAllText(Files.User_path));
         Assert.True(Item("Log_Out").Enabled);
+        // The password file is not plain text, and the start reads the password back from it.
+        Assert.DoesNotContain((string)account["password"], File.ReadAllText(Files.Pass_path));
+        UserStatus.SetEmptyAllValues();
+        UserStatus.InitializeValuesByReading();
+        Assert.Equal((string)account["password"], UserStatus.user_pass);
     }
 
     [Fact]

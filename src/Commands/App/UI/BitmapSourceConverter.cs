@@ -17,13 +17,25 @@ namespace ZalraRel.Commands.App.UI
 
             
             // IntPtr.Zero means no palette is passed. Int32Rect.Empty converts the whole bitmap,
-            // and the empty size options keep its pixel size.
-            return Imaging.CreateBitmapSourceFromHBitmap(
-                image.GetHbitmap(),
-                IntPtr.Zero,
-                Int32Rect.Empty,
-                BitmapSizeOptions.FromEmptyOptions());
+            // and the empty size options keep its pixel size. The GDI bitmap is copied, so it is
+            // deleted afterwards.
+            IntPtr hBitmap = image.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(
+                    hBitmap,
+                    IntPtr.Zero,
+                    Int32Rect.Empty,
+                    BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
 
     }

@@ -187,11 +187,8 @@ namespace ZalraRel.Commands.App.UI
                                         button.LargeImage = BitmapSourceConverter.ConvertFromImage(InterfacePictures.InterfaceWebRequest(item2_["button_picture"].ToString()));
                                         ContextualHelp contextualHelp3 = new ContextualHelp(ContextualHelpType.Url, item2_["ContextualHelpUrl"].ToString());
                                         button.SetContextualHelp(contextualHelp3);
-                                        // ToolTip and LongDescription are taken from the parent
-                                        // entry, so every child of a pulldown shows the parent's
-                                        // texts.
-                                        button.ToolTip = Language.Query(item_["ToolTip"].ToString());
-                                        button.LongDescription = Language.Query(item_["LongDescription"].ToString());
+                                        button.ToolTip = Language.Query(item2_["ToolTip"].ToString());
+                                        button.LongDescription = Language.Query(item2_["LongDescription"].ToString());
 
                                         // Only children of a pulldown are passed to GetUrls, so a
                                         // "Video" or "Pdf" entry sets App.Video or App.Guide only

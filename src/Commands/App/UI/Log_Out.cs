@@ -38,10 +38,8 @@ namespace ZalraRel.Commands.App.UI
                     File.WriteAllText(Files.Pass_path, String.Empty);
                     File.WriteAllText(Files.Login_path, String.Empty);
                     UserStatus.SetEmptyAllValues();
+                    Buttons.Close_or_Open_Buttons(false);
                 }
-                // Runs whether or not the user confirmed, so the buttons are hidden even when
-                // credentials are kept.
-                Buttons.Close_or_Open_Buttons(false);
             }
             return Result.Succeeded;
         }

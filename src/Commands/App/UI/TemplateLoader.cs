@@ -2,6 +2,7 @@ using Autodesk.Revit.UI;
 using System;
 using System.IO.Compression;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Windows;
 using System.Windows.Forms;
@@ -153,6 +154,16 @@ using System.Windows.Forms;
             if (string.IsNullOrEmpty(user_pass))
             {
                 user_pass = System.IO.File.ReadAllText(Commands.App.UI.Files.Pass_path, Encoding.UTF8);
+                // The password is kept encrypted for the current Windows user; a file that an
+                // earlier version wrote in plain text keeps its value until the next sign-in.
+                try
+                {
+                    user_pass = user_pass.Length == 0 ? user_pass : Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(user_pass), null, DataProtectionScope.CurrentUser));
+                }
+                catch (Exception)
+                {
+
+                }
             }
 
             if (string.IsNullOrEmpty(user_logined))
@@ -191,7 +202,7 @@ using System.Windows.Forms;
         {
             System.IO.File.WriteAllText(Commands.App.UI.Files.Login_path, user_logined);
             System.IO.File.WriteAllText(Commands.App.UI.Files.User_path, user_email);
-            System.IO.File.WriteAllText(Commands.App.UI.Files.Pass_path, user_pass);
+            System.IO.File.WriteAllText(Commands.App.UI.Files.Pass_path, Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(user_pass), null, DataProtectionScope.CurrentUser)));
         }
 
         public static void SetEmptyAllValues()

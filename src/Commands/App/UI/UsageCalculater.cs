@@ -1,6 +1,7 @@
 using Autodesk.Revit.UI;
 using System;
 using System.Diagnostics;
+using System.Net;
 using System.Net.Http;
 using System.Security.Policy;
 using System.Text;
@@ -52,10 +53,10 @@ namespace ZalraRel.Commands.App.UI
             var url = PlugIn_Info.Server_Url + "/cabletray/structures/plugin/cabletray_plugin_post_log.php";
 
              var POSTString = "key=YOUR_API_KEY&log=log_info&"
-                              + "email=" + email
-                             + "&productGroupName=" + product_group
-                             + "&pluginName=" + plugin_name
-                             + "&drawTime=" + process_Time
+                              + "email=" + WebUtility.UrlEncode(email)
+                             + "&productGroupName=" + WebUtility.UrlEncode(product_group)
+                             + "&pluginName=" + WebUtility.UrlEncode(plugin_name)
+                             + "&drawTime=" + WebUtility.UrlEncode(process_Time)
                               + "&case=2";
 
             var content = new StringContent(POSTString, Encoding.UTF8, "application/x-www-form-urlencoded");
@@ -67,10 +68,10 @@ namespace ZalraRel.Commands.App.UI
             var url = PlugIn_Info.Server_Url + "/cabletray/structures/plugin/cabletray_plugin_post_log.php";
 
              var POSTString = "key=YOUR_API_KEY&log=log_info&"
-                              + "email=" + email
-                             + "&productGroupName=" + product_group
-                             + "&productName=" + productname
-                             + "&pluginName=" + plugin_name
+                              + "email=" + WebUtility.UrlEncode(email)
+                             + "&productGroupName=" + WebUtility.UrlEncode(product_group)
+                             + "&productName=" + WebUtility.UrlEncode(productname)
+                             + "&pluginName=" + WebUtility.UrlEncode(plugin_name)
                               + "&case=3";
 
             var content = new StringContent(POSTString, Encoding.UTF8, "application/x-www-form-urlencoded");
@@ -85,10 +86,10 @@ namespace ZalraRel.Commands.App.UI
             var url = PlugIn_Info.Server_Url + "/cabletray/structures/plugin/cabletray_plugin_post_log.php";
 
              var POSTString = "key=YOUR_API_KEY&log=log_info&"
-                              + "email=" + email
-                             + "&buttonName=" + btn_name
-                             + "&productGroupName=" + product_group
-                             + "&pluginName=" + plugin_name
+                              + "email=" + WebUtility.UrlEncode(email)
+                             + "&buttonName=" + WebUtility.UrlEncode(btn_name)
+                             + "&productGroupName=" + WebUtility.UrlEncode(product_group)
+                             + "&pluginName=" + WebUtility.UrlEncode(plugin_name)
                               + "&case=1";
 
            
