@@ -281,9 +281,10 @@ namespace ZalraRel.Forms
         private void DownladExcels(string ftpWay, string localPath)
 
         {
-            WebClient webClient = new WebClient();
-            webClient.DownloadFile(ftpWay, localPath + "LookUpTables.zip");
-            webClient.Dispose();
+            using (WebClient webClient = new WebClient())
+            {
+                webClient.DownloadFile(ftpWay, localPath + "LookUpTables.zip");
+            }
             // ExtractToDirectory throws if any entry already exists in the folder, so stale tables
             // must be removed first.
             ZipFile.ExtractToDirectory(localPath + "LookUpTables.zip", localPath);

@@ -97,16 +97,18 @@ using System.Windows.Forms;
         }
         private static void DownladExcels(string ftpWay, string localPath)
         {
-            WebClient r = new WebClient();
-            r.DownloadFile(ftpWay, localPath + "LookUpTables.zip");
-            r.Dispose();
+            using (WebClient r = new WebClient())
+            {
+                r.DownloadFile(ftpWay, localPath + "LookUpTables.zip");
+            }
             ZipFile.ExtractToDirectory(localPath + "LookUpTables.zip", localPath);
         }
         private static void DownladTemplate(string ftpWay, string localPath, string revitVersion)
         {
-            WebClient r = new WebClient();
-            r.DownloadFile(ftpWay, localPath + "Cable Trays_Template_" + revitVersion + ".zip");
-            r.Dispose();
+            using (WebClient r = new WebClient())
+            {
+                r.DownloadFile(ftpWay, localPath + "Cable Trays_Template_" + revitVersion + ".zip");
+            }
             ZipFile.ExtractToDirectory(localPath + "Cable Trays_Template_" + revitVersion + ".zip", localPath);
 
         }
