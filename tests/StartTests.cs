@@ -171,6 +171,39 @@ public class StartTests
         Assert.Contains(StandInHost.Dialogs, d => d.Contains("You have the latest version. No need to update!"));
     }
 
+    /// <summary>
+    /// Clicks PVers with 1.0.1.5 offered by a second stand-in server holding the data folder, runs the
+    /// check with the current manifest and its text before, then puts the installed add-in back.
+    /// </summary>
+    static void Update(string data, Action<string, string> check)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var server = new StandInServer(data, data + "-work", port);
+        server.Start();
+        string addins = Path.GetDirectoryName(Files.Addin_path.TrimEnd(Path.DirectorySeparatorChar)), manifest = Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.4.addin");
+        string url = PlugIn_Info.Server_Url, kept = File.ReadAllText(manifest);
+        PlugIn_Info.Server_Url = server.BaseUrl;
+        Version.latest_version = "1.0.1.5";
+        Version.VersionCheck();
+        try
+        {
+            Harness.Do("click PVers");
+            check(manifest, kept);
+        }
+        finally
+        {
+            server.Stop();
+            PlugIn_Info.Server_Url = url;
+            Version.latest_version = Version.current_version;
+            Version.VersionCheck();
+            File.WriteAllText(manifest, kept);
+            foreach (string file in new[] { Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.5.addin"), Files.Addin_path + "VELVEREN_Cable_Tray_1.0.1.5.dll", Files.Addin_path + "Version.zip" }) File.Delete(file);
+        }
+    }
+
     [Fact]
     public void PVers_NewerVersionOnServer_InstallsItAndAsksForRestart()
     {
@@ -185,73 +218,31 @@ public class StartTests
         File.WriteAllText(Path.Combine(to, "version.txt"), "1.0.1.5");
         File.WriteAllText(Path.Combine(to, "Version.zip", "VELVEREN_Cable_Tray_1.0.1.5.dll"), "new");
         File.WriteAllText(Path.Combine(to, "VELVEREN_Cable_Tray_1.0.1.5.addin"), "<RevitAddIns />");
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var server = new StandInServer(data, data + "-work", port);
-        server.Start();
-        string addins = Path.GetDirectoryName(Files.Addin_path.TrimEnd(Path.DirectorySeparatorChar)), manifest = Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.4.addin");
-        string url = PlugIn_Info.Server_Url, kept = File.ReadAllText(manifest);
-        PlugIn_Info.Server_Url = server.BaseUrl;
-        Version.latest_version = new WebClient().DownloadString(server.BaseUrl + "/" + plugin + "/version.txt").Trim();
-        Version.VersionCheck();
-        try
+        Update(data, (manifest, kept) =>
         {
-            Harness.Do("click PVers");
             Assert.True(File.Exists(Files.Addin_path + "VELVEREN_Cable_Tray_1.0.1.5.dll"));
-            Assert.True(File.Exists(Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.5.addin")));
+            Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(manifest), "VELVEREN_Cable_Tray_1.0.1.5.addin")));
             Assert.False(File.Exists(manifest));
             Assert.Contains(StandInHost.Dialogs, d => d.Contains("New version of plugin downloaded, plase restart Revit."));
-        }
-        finally
-        {
-            server.Stop();
-            PlugIn_Info.Server_Url = url;
-            Version.latest_version = Version.current_version;
-            Version.VersionCheck();
-            File.WriteAllText(manifest, kept);
-            foreach (string file in new[] { Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.5.addin"), Files.Addin_path + "VELVEREN_Cable_Tray_1.0.1.5.dll", Files.Addin_path + "Version.zip" }) File.Delete(file);
-        }
+        });
     }
 
     [Fact]
     public void PVers_ManifestMissingOnServer_KeepsTheOldOne_ArchiveReplacesAnEarlierFile()
     {
         Harness.NewModel();
-        string data = Path.Combine(Harness.Temp, "partial"), plugin = "cabletray/structures/plugin/installation_files/2024";
-        string to = Path.Combine(data, plugin);
+        string data = Path.Combine(Harness.Temp, "partial"), to = Path.Combine(data, "cabletray/structures/plugin/installation_files/2024");
         Directory.CreateDirectory(Path.Combine(to, "Version.zip"));
         File.WriteAllText(Path.Combine(to, "version.txt"), "1.0.1.5");
         File.WriteAllText(Path.Combine(to, "Version.zip", "VELVEREN_Cable_Tray_1.0.1.5.dll"), "new");
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var server = new StandInServer(data, data + "-work", port);
-        server.Start();
-        string addins = Path.GetDirectoryName(Files.Addin_path.TrimEnd(Path.DirectorySeparatorChar)), manifest = Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.4.addin");
-        string url = PlugIn_Info.Server_Url, kept = File.ReadAllText(manifest), dll = Files.Addin_path + "VELVEREN_Cable_Tray_1.0.1.5.dll";
+        string dll = Files.Addin_path + "VELVEREN_Cable_Tray_1.0.1.5.dll";
         // An earlier download left a file of the same name.
         File.WriteAllText(dll, "old");
-        PlugIn_Info.Server_Url = server.BaseUrl;
-        Version.latest_version = "1.0.1.5";
-        Version.VersionCheck();
-        try
+        Update(data, (manifest, kept) =>
         {
-            Harness.Do("click PVers");
             Assert.Equal("new", File.ReadAllText(dll));
             Assert.Equal(kept, File.ReadAllText(manifest));
             Assert.DoesNotContain(StandInHost.Dialogs, d => d.Contains("New version of plugin downloaded"));
-        }
-        finally
-        {
-            server.Stop();
-            PlugIn_Info.Server_Url = url;
-            Version.latest_version = Version.current_version;
-            Version.VersionCheck();
-            File.WriteAllText(manifest, kept);
-            foreach (string file in new[] { Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.5.addin"), dll, Files.Addin_path + "Version.zip" }) File.Delete(file);
-        }
+        });
     }
 }
