@@ -97,10 +97,7 @@ public class DrawTests
         Harness.SignIn();
         string url = ZalraRel.Commands.PlugIn_Info.Server_Url;
         bool flag = ZalraRel.Commands.Helper.flag;
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port = Harness.FreePort();
         try
         {
             Harness.Do("click ProductSelection_Opener", "press ProductSelection.VELVEREN_UKS", "set ProductSelection.velverenRadioButton1 on", "set ProductSelection.textBox2 L1");

@@ -32,11 +32,7 @@ public static class Harness
         while (!Directory.Exists(Path.Combine(Repo, "stubs"))) Repo = Path.GetDirectoryName(Repo);
         Temp = Path.Combine(Path.GetTempPath(), "velveren-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Temp, "config"));
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        Server = new StandInServer(Path.Combine(Repo, "stubs", "Server", "data"), Path.Combine(Temp, "server"), port);
+        Server = new StandInServer(Path.Combine(Repo, "stubs", "Server", "data"), Path.Combine(Temp, "server"), FreePort());
         Server.Start();
         string addInFolder = Path.GetDirectoryName(typeof(ZalraRel.App).Assembly.Location);
         JObject settings = JObject.Parse(File.ReadAllText(Path.Combine(addInFolder, "settings.json")));
@@ -50,6 +46,18 @@ public static class Harness
         Session = new Session();
         Session.Start(manifest, Model);
         StartDialogs = StandInHost.Dialogs.ToArray();
+    }
+
+    /// <summary>
+    /// A loopback port that nothing listens on.
+    /// </summary>
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     /// <summary>

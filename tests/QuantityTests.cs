@@ -41,6 +41,12 @@ public class QuantityTests
     static List<Dictionary<string, string>> Rows(DataGridView grid) => grid.Rows.Cast<DataGridViewRow>()
         .Select(r => grid.Columns.Cast<DataGridViewColumn>().ToDictionary(c => c.Name, c => r.Cells[c.Index].Value?.ToString())).ToList();
 
+    /// <summary>
+    /// The Products sheet of the newest spreadsheet the stand-in server wrote.
+    /// </summary>
+    static List<IDictionary<string, object>> Products() => MiniExcel.Query(Directory.GetFiles(Path.Combine(Harness.Temp, "server", "files"), "*.xlsx")
+        .OrderBy(File.GetLastWriteTimeUtc).Last(), sheetName: "Products").Cast<IDictionary<string, object>>().ToList();
+
     static string Support(Dictionary<string, string> row) => string.Join("|", new[] { "ctLineName", "ctWidth", "lineLength", "recommendedSupport", "supportType", "sapCode", "supportDistance", "count" }.Select(c => row[c]));
 
     [Fact]
@@ -133,9 +139,8 @@ public class QuantityTests
     {
         TwoRuns();
         Harness.Do("press QuantityForm.addPickedBtn", Pick("L1"));
-        string files = Path.Combine(Harness.Temp, "server", "files");
         Harness.Do("press QuantityForm.excelBtn");
-        var sheet = MiniExcel.Query(Directory.GetFiles(files, "*.xlsx").OrderBy(File.GetLastWriteTimeUtc).Last(), sheetName: "Products").Cast<IDictionary<string, object>>().ToList();
+        var sheet = Products();
         Assert.Equal(new[] { "L1", "L1" }, sheet.Skip(1).Select(r => r["A"]));
         string output = Harness.Do("press QuantityForm.offerBtn");
         Assert.Contains("Your offer request has been received.", output);
@@ -150,8 +155,7 @@ public class QuantityTests
         Harness.Do("press QuantityForm.addPickedBtn", Pick("L1"), "press QuantityForm.placeSupportsBtn", "set LineSelectionForm.box_20_20 on",
             "press LineSelectionForm.placeSupportsBtn", "press QuantityForm.addAllBtn", "press QuantityForm.excelBtn");
         Assert.Contains(Rows(QuantityListFormItems.datagridCableTray), r => r["LineName"] == null);
-        string files = Path.Combine(Harness.Temp, "server", "files");
-        var sheet = MiniExcel.Query(Directory.GetFiles(files, "*.xlsx").OrderBy(File.GetLastWriteTimeUtc).Last(), sheetName: "Products").Cast<IDictionary<string, object>>().ToList();
+        var sheet = Products();
         Assert.All(sheet.Skip(1), r => Assert.StartsWith("Cable_Tray", (string)r["B"]));
     }
 

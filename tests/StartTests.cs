@@ -4,8 +4,6 @@ using StandIn;
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 using ZalraRel.Commands;
@@ -177,11 +175,7 @@ public class StartTests
     /// </summary>
     static void Update(string data, Action<string, string> check)
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var server = new StandInServer(data, data + "-work", port);
+        var server = new StandInServer(data, data + "-work", Harness.FreePort());
         server.Start();
         string addins = Path.GetDirectoryName(Files.Addin_path.TrimEnd(Path.DirectorySeparatorChar)), manifest = Path.Combine(addins, "VELVEREN_Cable_Tray_1.0.1.4.addin");
         string url = PlugIn_Info.Server_Url, kept = File.ReadAllText(manifest);
