@@ -628,10 +628,9 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                // Every top-level geometry object is cast to GeometryInstance with "as", so an
-                // element whose geometry holds a plain solid at top level throws
-                // NullReferenceException here.
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance).GetInstanceGeometry())
+                // A top-level geometry object that is no GeometryInstance, such as the solid of a
+                // cut family instance, is searched as it is.
+                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -678,7 +677,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance).GetInstanceGeometry())
+                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -712,7 +711,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance).GetInstanceGeometry())
+                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -752,7 +751,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance).GetInstanceGeometry())
+                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -790,7 +789,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance).GetInstanceGeometry())
+                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -824,7 +823,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance).GetInstanceGeometry())
+                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
                 {
                     if (geometryObject2 is Solid)
                     {

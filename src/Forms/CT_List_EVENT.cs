@@ -16,6 +16,8 @@ namespace ZalraRel.Forms
     public class CT_List_EVENT : IExternalEventHandler
     {
         UIApplication uiapp;
+        // One font serves every row of the list.
+        static readonly Font itemFont = new Font("Roboto Light", 8, FontStyle.Regular);
         public void Execute(UIApplication ap)
         {
             try
@@ -215,7 +217,7 @@ namespace ZalraRel.Forms
                     group1.Count.ToString()
                 });
 
-                item1.Font = new Font("Roboto Light", 8, FontStyle.Regular);
+                item1.Font = itemFont;
                 GetPanel.listview.Items.Add(item1);
             }
         }
@@ -324,7 +326,7 @@ namespace ZalraRel.Forms
                     "Standard",
                     group1.Count.ToString()
                 });
-                item1.Font = new Font("Roboto Light", 8, FontStyle.Regular);
+                item1.Font = itemFont;
                 GetPanel.listview.Items.Add(item1);
             }
         }

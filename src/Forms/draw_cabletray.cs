@@ -98,8 +98,10 @@ namespace ZalraRel.Forms
                                    ZalraRel.Commands.Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
 
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        ZalraRel.Commands.LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, ZalraRel.Commands.Language.Query("Information"), ex.ToString(),
+                                   ZalraRel.Commands.Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
                     }
 
 
@@ -115,8 +117,10 @@ namespace ZalraRel.Forms
                         {
                             GetSymbol2(document, localPath, allcables[i] as Family);
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            ZalraRel.Commands.LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, ZalraRel.Commands.Language.Query("Information"), ex.ToString(),
+                                   ZalraRel.Commands.Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
                         }
                     }
 

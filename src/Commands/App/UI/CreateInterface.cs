@@ -362,7 +362,7 @@ namespace ZalraRel.Commands.App.UI
                             {
                                 // A run is every cable tray whose "kontrol" value equals that of
                                 // the picked element; a tray without a "kontrol" parameter would
-                                // throw here, and the catch below ends the command quietly.
+                                // throw here, and the catch below reports the command as failed.
                                 var query = from element in new FilteredElementCollector(doc).OfClass(typeof(CableTray))
                                             where element.LookupParameter("kontrol").AsString() == ele.LookupParameter("kontrol").AsString()
                                             select element;
@@ -411,7 +411,13 @@ namespace ZalraRel.Commands.App.UI
                             }
 
                         }
-                        catch { }
+                        // Esc during the pick ends the command without a message.
+                        catch (Autodesk.Revit.Exceptions.OperationCanceledException) { }
+                        catch (Exception ex)
+                        {
+                            message = ex.Message;
+                            return Result.Failed;
+                        }
                     }
                     else
                     {

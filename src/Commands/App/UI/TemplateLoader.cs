@@ -60,9 +60,9 @@ using System.Windows.Forms;
 
                 CheckNewTemplate();
             }
-            catch
+            catch (Exception ex)
             {
-                
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
             }
         }
 
