@@ -303,12 +303,12 @@ namespace ZalraRel.Commands.App.UI
                 // ElementAt throws, and Execute rolls the split back.
                 while (true)
                 {
-                    if (new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(-2008130))).ElementAt(i).Name == e.Name)
+                    if (new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(i).Name == e.Name)
                     {
-                        cableTrayType = new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(-2008130))).ElementAt(i);
+                        cableTrayType = new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(i);
                         break;
                     }
-                    else if ((new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(-2008130))).ElementAt(i)).Name != e.Name)
+                    else if ((new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(i)).Name != e.Name)
                     {
                     }
                     i++;
@@ -537,16 +537,16 @@ namespace ZalraRel.Commands.App.UI
                             // reference connector's BasisX crossed with the tray direction.
                             if (!velveren(angleCosine, 0.0, 0.05))
                             {
-                                double number = 3.1415926535897931;
+                                double pi = Math.PI;
                                 // Both values are rounded to ten decimals so that a result of
                                 // exactly π can be detected. Two opposite normals have a zero
                                 // cross product, which cannot give an axis, so that case rotates
                                 // about the piece's own centre line instead.
                                 angleCosine = (double)Math.Round(decimal.Parse(angleCosine.ToString()), 10);
-                                number = (double)Math.Round(decimal.Parse(number.ToString()), 10);
+                                pi = (double)Math.Round(decimal.Parse(pi.ToString()), 10);
 
 
-                                if (angleCosine != number)
+                                if (angleCosine != pi)
                                 {
                                     XYZ rotAxisNormal = ductIn.CrossProduct(baseIn);
 
@@ -686,11 +686,11 @@ namespace ZalraRel.Commands.App.UI
 
                             if (!velveren(angleCosine65131, 0.0, 0.05))
                             {
-                                double number11 = 3.1415926535897931;
+                                double pi = Math.PI;
                                 angleCosine65131 = (double)Math.Round(decimal.Parse(angleCosine65131.ToString()), 10);
-                                number11 = (double)Math.Round(decimal.Parse(number11.ToString()), 10);
+                                pi = (double)Math.Round(decimal.Parse(pi.ToString()), 10);
 
-                                if (angleCosine65131 != number11)
+                                if (angleCosine65131 != pi)
 
                                 {
                                     XYZ rotAxisNormal9 = ductIn6.CrossProduct(baseIn6);
@@ -978,7 +978,7 @@ namespace ZalraRel.Commands.App.UI
 
         private double ConvertToRadians(double angle)
         {
-            return 0.017453292519943295 * angle;
+            return (Math.PI / 180) * angle;
         }
 
         /// <summary>
