@@ -103,9 +103,9 @@ namespace ZalraRel.Commands.App.UI
                             // catch.
                             List<Element> elementListControlCableTray = new FilteredElementCollector(doc).OfClass(typeof(CableTray)).Where(a => a.LookupParameter("kontrol").AsString() == SelectedCable_Control.AsString() && !(a.LookupParameter("Sp").AsInteger() == 1)).ToList();
 
-                            foreach (CableTray item2 in elementListControlCableTray)
+                            foreach (CableTray cableTray in elementListControlCableTray)
                             {
-                                elementListFirsts.Add(item2);
+                                elementListFirsts.Add(cableTray);
                             }
                             
 
@@ -115,11 +115,6 @@ namespace ZalraRel.Commands.App.UI
 
                                 cableNames.Add(item.value + "");
                             }
-
-                            List<Element> newArrayForElements = new List<Element>();
-
-                            List<Element> newhorther = new List<Element>();
-                            List<Element> carp = new List<Element>();
 
                             // All pieces, joins and deletions are made in one transaction, so the
                             // whole run is committed together, or rolled back together when one
@@ -334,11 +329,11 @@ namespace ZalraRel.Commands.App.UI
 
 
 
-                Parameter middleherther = e.LookupParameter(ElevationNames.middleElevation);
+                Parameter middleElevation = e.LookupParameter(ElevationNames.middleElevation);
                 Parameter topElevation = e.LookupParameter(ElevationNames.topElevation);
                 Parameter bottomElevation = e.LookupParameter(ElevationNames.bottomElevation);
 
-                double rakyukseklik = middleherther.AsDouble();
+                double rakyukseklik = middleElevation.AsDouble();
                 double toprakyukseklik = topElevation.AsDouble();
                 double dipyukseklik = bottomElevation.AsDouble();
 
@@ -529,43 +524,42 @@ namespace ZalraRel.Commands.App.UI
                             XYZ baseIn = ((Autodesk.Revit.DB.Electrical.CableTray)e).CurveNormal;
                             XYZ ductIn = ducttt.CurveNormal;
 
-                            double angleCosine = baseIn.AngleTo(ductIn);
+                            double angle = baseIn.AngleTo(ductIn);
 
-                            double cosAngleOfExistinCabletray = locationCurve.Direction.AngleTo(basisX2);
                             // An angle within 0.05 rad of zero means the normals are already
                             // almost aligned; that branch rotates about the axis from the
                             // reference connector's BasisX crossed with the tray direction.
-                            if (!velveren(angleCosine, 0.0, 0.05))
+                            if (!velveren(angle, 0.0, 0.05))
                             {
                                 double pi = Math.PI;
                                 // Both values are rounded to ten decimals so that a result of
                                 // exactly π can be detected. Two opposite normals have a zero
                                 // cross product, which cannot give an axis, so that case rotates
                                 // about the piece's own centre line instead.
-                                angleCosine = (double)Math.Round(decimal.Parse(angleCosine.ToString()), 10);
+                                angle = (double)Math.Round(decimal.Parse(angle.ToString()), 10);
                                 pi = (double)Math.Round(decimal.Parse(pi.ToString()), 10);
 
 
-                                if (angleCosine != pi)
+                                if (angle != pi)
                                 {
                                     XYZ rotAxisNormal = ductIn.CrossProduct(baseIn);
 
                                     Autodesk.Revit.DB.Line rotAxis6 = Autodesk.Revit.DB.Line.CreateBound(ductOrigin2, ductOrigin2.Add(rotAxisNormal));
-                                    ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis6, angleCosine);
+                                    ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis6, angle);
                                 }
                                 else
                                 {
                                     XYZ dc = ductIn.CrossProduct(baseIn);
                                     Autodesk.Revit.DB.Line rotAxis6prev = Autodesk.Revit.DB.Line.CreateBound(ducttLocationCurve.GetEndPoint(0), ducttLocationCurve.GetEndPoint(1));
 
-                                    ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis6prev, angleCosine);
+                                    ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis6prev, angle);
                                 }
 
                             }
                             else
                             {
                                 Autodesk.Revit.DB.Line rotAxis4 = Autodesk.Revit.DB.Line.CreateBound(ductOrigin2, ductOrigin2.Add(XYZNormal));
-                                ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis4, angleCosine);
+                                ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis4, angle);
                             }
                         }
                         catch
@@ -681,28 +675,27 @@ namespace ZalraRel.Commands.App.UI
                             XYZ baseIn6 = ((Autodesk.Revit.DB.Electrical.CableTray)e).CurveNormal;
                             XYZ ductIn6 = ducttt.CurveNormal;
 
-                            double angleCosine65131 = baseIn6.AngleTo(ductIn6);
-                            double cosAngleOfExistinCabletray4 = locationCurve6.Direction.AngleTo(basisX6);
+                            double angle6 = baseIn6.AngleTo(ductIn6);
 
-                            if (!velveren(angleCosine65131, 0.0, 0.05))
+                            if (!velveren(angle6, 0.0, 0.05))
                             {
                                 double pi = Math.PI;
-                                angleCosine65131 = (double)Math.Round(decimal.Parse(angleCosine65131.ToString()), 10);
+                                angle6 = (double)Math.Round(decimal.Parse(angle6.ToString()), 10);
                                 pi = (double)Math.Round(decimal.Parse(pi.ToString()), 10);
 
-                                if (angleCosine65131 != pi)
+                                if (angle6 != pi)
 
                                 {
                                     XYZ rotAxisNormal9 = ductIn6.CrossProduct(baseIn6);
 
                                     Autodesk.Revit.DB.Line rotAxis65 = Autodesk.Revit.DB.Line.CreateBound(ductOrigin6, ductOrigin6.Add(rotAxisNormal9));
-                                    ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis65, angleCosine65131);
+                                    ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis65, angle6);
                                 }
                                 else
                                 {
                                     ductIn6.CrossProduct(baseIn6);
                                     Autodesk.Revit.DB.Line rotAxis66 = Autodesk.Revit.DB.Line.CreateBound(ducttLocationCurve7.GetEndPoint(0), ducttLocationCurve7.GetEndPoint(1));
-                                    ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis66, angleCosine65131);
+                                    ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis66, angle6);
 
                                 }
 
@@ -712,7 +705,7 @@ namespace ZalraRel.Commands.App.UI
                             else
                             {
                                 Autodesk.Revit.DB.Line rotAxis6 = Autodesk.Revit.DB.Line.CreateBound(ductOrigin6, ductOrigin6.Add(XYZNormal6));
-                                ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis6, angleCosine65131);
+                                ElementTransformUtils.RotateElement(doc, ducttt.Id, rotAxis6, angle6);
                             }
                         }
                         catch
@@ -863,7 +856,7 @@ namespace ZalraRel.Commands.App.UI
             List<C2CElemId> c2CelemIdList = new List<C2CElemId>();
             ConnectorSet connectorSet = null;
             Transform transform = null;
-            int num = 1;
+            int elemType = 1;
             if (fi is CableTray)
             {
                 connectorSet = (fi as CableTray).ConnectorManager.Connectors;
@@ -876,12 +869,12 @@ namespace ZalraRel.Commands.App.UI
                 if (is_element_of_category(fi, BuiltInCategory.OST_CableTrayFitting))
                 {
                     connectorSet = (fi as FamilyInstance).MEPModel.ConnectorManager.Connectors;
-                    num = 1;
+                    elemType = 1;
                 }
                 else
                 {
                     connectorSet = (fi as FamilyInstance).MEPModel.ConnectorManager.Connectors;
-                    num = 2;
+                    elemType = 2;
                 }
             }
             if (connectorSet == null)
@@ -891,7 +884,7 @@ namespace ZalraRel.Commands.App.UI
                 C2CElemId c2CelemId = new C2CElemId()
                 {
                     elem_my = fi.Id,
-                    elem_my_type = num,
+                    elem_my_type = elemType,
                     con_my = connector
                 };
                 ConnectorSetIterator connectorSetIterator = connector.AllRefs.ForwardIterator();
@@ -936,17 +929,17 @@ namespace ZalraRel.Commands.App.UI
 
             Parameter endOffset = duct.get_Parameter(BuiltInParameter.RBS_END_OFFSET_PARAM);
 
-            double num1 = startOffset.AsDouble();
+            double startOffsetValue = startOffset.AsDouble();
 
-            double num2 = endOffset.AsDouble();
+            double endOffsetValue = endOffset.AsDouble();
 
             startOffset = instance.get_Parameter(BuiltInParameter.RBS_START_OFFSET_PARAM);
 
             Parameter endOffset1 = instance.get_Parameter(BuiltInParameter.RBS_END_OFFSET_PARAM);
 
-            startOffset.Set(num1);
+            startOffset.Set(startOffsetValue);
 
-            endOffset1.Set(num2);
+            endOffset1.Set(endOffsetValue);
 
             instance.get_Parameter(BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM).Set(duct.get_Parameter(BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM).AsDouble());
 
@@ -1021,11 +1014,10 @@ namespace ZalraRel.Commands.App.UI
         {
             try
             {
-                var something = doc.ActiveView.GetElementOverrides(eId);
-                var something2 = something.ProjectionLineColor;
-                OverrideGraphicSettings ss = new OverrideGraphicSettings();
-                ss.SetProjectionLineColor(something2);
-                doc.ActiveView.SetElementOverrides(id, ss);
+                Color lineColor = doc.ActiveView.GetElementOverrides(eId).ProjectionLineColor;
+                OverrideGraphicSettings overrides = new OverrideGraphicSettings();
+                overrides.SetProjectionLineColor(lineColor);
+                doc.ActiveView.SetElementOverrides(id, overrides);
             }
             catch
             {
