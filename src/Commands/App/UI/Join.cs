@@ -75,9 +75,6 @@ namespace ZalraRel.Commands.App.UI
                                     elementListFirsts.Add(el2);
                                 }
 
-                                List<Element> allEle2 = new List<Element>();
-                                List<Element> allEle3 = new List<Element>();
-                                List<Element> elementListFirstsMajic = new List<Element>();
 
                                 // All creation, disconnection and deletion happens in this one
                                 // transaction. A failure inside rolls it all back and is reported
@@ -214,12 +211,12 @@ namespace ZalraRel.Commands.App.UI
         {
             try
             {
-                Color kkanni = doc.ActiveView.GetElementOverrides(eId).ProjectionLineColor;
+                Color lineColor = doc.ActiveView.GetElementOverrides(eId).ProjectionLineColor;
                 
-                OverrideGraphicSettings aa = new OverrideGraphicSettings();
-                aa.SetProjectionLineColor(kkanni);
+                OverrideGraphicSettings overrides = new OverrideGraphicSettings();
+                overrides.SetProjectionLineColor(lineColor);
 
-                doc.ActiveView.SetElementOverrides(id, aa);
+                doc.ActiveView.SetElementOverrides(id, overrides);
             }
             catch
             {
@@ -243,7 +240,7 @@ namespace ZalraRel.Commands.App.UI
 			{
 				while (csi.MoveNext())
 				{
-					int ifole = 0;
+					int seen = 0;
 					connected = csi.Current as Connector;
 					lastId = connected.Owner.Id;
 					gecId = gec.Id;
@@ -254,12 +251,12 @@ namespace ZalraRel.Commands.App.UI
 						{
 							if (lastId == elemId)
 							{
-								ifole = 1;
+								seen = 1;
 								flag = true;
 								break;
 							}
 						}
-						if (ifole != 1)
+						if (seen != 1)
 						{
 							idSsProcess.Add(connected.Owner.Id);
 							elementListControlDuct.Add(connected.Owner);
@@ -298,7 +295,7 @@ namespace ZalraRel.Commands.App.UI
 					if (cha.IsConnected)
 					{
 						ConnectorSetIterator csi2 = cha.AllRefs.ForwardIterator();
-						int thirdSent = 0;
+						int seen = 0;
 
 						while (csi2.MoveNext())
 						{
@@ -310,11 +307,11 @@ namespace ZalraRel.Commands.App.UI
 								{
 									if (lastId == elemId)
 									{
-										thirdSent = 1;
+										seen = 1;
 										break;
 									}
 								}
-								if (thirdSent != 1)
+								if (seen != 1)
 								{
 									idSsProcess.Add(connected.Owner.Id);
 									gec = last;
@@ -351,30 +348,28 @@ namespace ZalraRel.Commands.App.UI
 				List<Element> eList = new List<Element>();
 				CableTrayType curType = null;
 
-				int sayac2330 = 0;
+				int typeIndex = 0;
 				while (true)
 				{
 					// The first tray type whose name equals the start piece's name is used. With
 					// no match, ElementAt eventually throws, and Execute rolls the join back.
-					if (new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(sayac2330).Name == ElementInfo.conFirstElement.Name)
+					if (new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(typeIndex).Name == ElementInfo.conFirstElement.Name)
 					{
-						curType = new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(sayac2330);
+						curType = new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(typeIndex);
 						break;
 					}
-					new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(sayac2330);
-					sayac2330++;
+					new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(typeIndex);
+					typeIndex++;
 				}
 				CableTray ct = null;
-				Element sdfas = ElementInfo.conFirstElement;
-				CableTray cb = (sdfas as CableTray);
+				CableTray cb = ElementInfo.conFirstElement as CableTray;
 				ElementId ontypeId = cb.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.RBS_START_LEVEL_PARAM).AsElementId();
 				Curve curv = (cb.Location as Autodesk.Revit.DB.LocationCurve).Curve;
 				Line line = curv as Line;
 				// This copy of the start piece's line is never kept. It is added to the delete
 				// list at the end, so it is removed again before the commit.
 				ct = CableTray.Create(doc, curType.Id, line.GetEndPoint(0), line.GetEndPoint(1), ontypeId);
-				Level aa = new FilteredElementCollector(doc).OfClass(typeof(Level)).First() as Level;
-				List<Tuple<FamilyInstance, double>> a2d = new List<Tuple<FamilyInstance, double>>();
+				Level level = new FilteredElementCollector(doc).OfClass(typeof(Level)).First() as Level;
 				Parameter midparameter = ElementInfo.conFirstElement.LookupParameter(ElevationNames.middleElevation);
 				Parameter upparameter = ElementInfo.conFirstElement.LookupParameter(ElevationNames.topElevation);
 				Parameter belowparameter = ElementInfo.conFirstElement.LookupParameter(ElevationNames.bottomElevation);
@@ -505,7 +500,6 @@ namespace ZalraRel.Commands.App.UI
 						XYZ d3 = (ElementInfo.conFirstElement as CableTray).CurveNormal;
 						XYZ d4 = ct2.CurveNormal;
 						double angle4 = d3.AngleTo(d4);
-						double b1 = l1.Direction.AngleTo(bX);
 
 						// An angle below 0.05 rad counts as aligned, and the new tray is rotated
 						// about the helper axis. Otherwise a half-turn, compared at 10 decimals,
@@ -568,7 +562,7 @@ namespace ZalraRel.Commands.App.UI
 			ConnectorSetIterator csi = getCon.AllRefs.ForwardIterator();
 			while (csi.MoveNext())
 			{
-				int ifole = 0;
+				int seen = 0;
 				connected = csi.Current as Connector;
 				lastId = connected.Owner.Id;
 				gecId = gec.Id;
@@ -579,12 +573,12 @@ namespace ZalraRel.Commands.App.UI
 					{
 						if (lastId == elemId)
 						{
-							ifole = 1;
+							seen = 1;
 							flag = true;
 							break;
 						}
 					}
-					if (ifole != 1)
+					if (seen != 1)
 					{
 						// Reaching another fitting ends the walk there. The fitting is not queued
 						// for deletion, because the new tray connects to it.
@@ -605,7 +599,6 @@ namespace ZalraRel.Commands.App.UI
 				}
 
 			}
-			ConnectorSet csI3 = GetConnectors(last);
 			bool flag3 = false;
 			do
 			{
@@ -620,11 +613,11 @@ namespace ZalraRel.Commands.App.UI
 				{
 					if (cha.IsConnected)
 					{
-						ConnectorSetIterator csI24 = cha.AllRefs.ForwardIterator();
-						while (csI24.MoveNext())
+						ConnectorSetIterator csi2 = cha.AllRefs.ForwardIterator();
+						while (csi2.MoveNext())
 						{
-							int ifould4 = 0;
-							connected = csI24.Current as Connector;
+							int seen = 0;
+							connected = csi2.Current as Connector;
 							lastId = connected.Owner.Id;
 							gecId = gec.Id;
 							if (lastId != last.Id)
@@ -633,11 +626,11 @@ namespace ZalraRel.Commands.App.UI
 								{
 									if (lastId == elemId)
 									{
-										ifould4 = 1;
+										seen = 1;
 										break;
 									}
 								}
-								if (ifould4 != 1)
+								if (seen != 1)
 								{
 									if (CheckJoinInstance(connected.Owner) == true)
 									{
@@ -752,26 +745,25 @@ namespace ZalraRel.Commands.App.UI
 				List<Element> eList = new List<Element>();
 				eList.Add(bas);
 				CableTrayType curType = null;
-				int sayac2330 = 0;
+				int typeIndex = 0;
 				while (true)
 				{
-					if (new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(trayType => trayType.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(sayac2330).Name == allEle.First().Name)
+					if (new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(trayType => trayType.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(typeIndex).Name == allEle.First().Name)
 					{
-						curType = new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(trayType => trayType.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(sayac2330);
+						curType = new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(trayType => trayType.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(typeIndex);
 						break;
 					}
-					new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(trayType => trayType.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(sayac2330);
-					sayac2330++;
+					new FilteredElementCollector(doc).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(trayType => trayType.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ElementAt(typeIndex);
+					typeIndex++;
 				}
 				CableTray ct = null;
-				CableTray receivedThisStuffElement = (allEle.First() as CableTray);
-				ElementId ontypeId = receivedThisStuffElement.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.RBS_START_LEVEL_PARAM).AsElementId();
-				Curve curv = (receivedThisStuffElement.Location as Autodesk.Revit.DB.LocationCurve).Curve;
+				CableTray firstTray = (allEle.First() as CableTray);
+				ElementId ontypeId = firstTray.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.RBS_START_LEVEL_PARAM).AsElementId();
+				Curve curv = (firstTray.Location as Autodesk.Revit.DB.LocationCurve).Curve;
 				Line line = curv as Line;
 
 				ct = CableTray.Create(doc, curType.Id, line.GetEndPoint(0), line.GetEndPoint(1), ontypeId);
-				Level aa = new FilteredElementCollector(doc).OfClass(typeof(Level)).First() as Level;
-				List<Tuple<FamilyInstance, double>> a2 = new List<Tuple<FamilyInstance, double>>();
+				Level level = new FilteredElementCollector(doc).OfClass(typeof(Level)).First() as Level;
 				Parameter midparameter = allEle.First().LookupParameter(ElevationNames.middleElevation);
 				Parameter upparameter = allEle.First().LookupParameter(ElevationNames.topElevation);
 				Parameter belowparameter = allEle.First().LookupParameter(ElevationNames.bottomElevation);
@@ -893,7 +885,6 @@ namespace ZalraRel.Commands.App.UI
 						XYZ d3 = (allEle.First() as CableTray).CurveNormal;
 						XYZ d4 = ct2.CurveNormal;
 						double angle4 = d3.AngleTo(d4);
-						double b1 = l1.Direction.AngleTo(bX);
 
 						if (velveren(angle4, 0, 0.05) == false)
 						{
@@ -943,7 +934,7 @@ namespace ZalraRel.Commands.App.UI
 
 				}
 
-				elementListControlDuct.Add(receivedThisStuffElement);
+				elementListControlDuct.Add(firstTray);
 				elementListControlDuct.Add(ct);
 			}
 			catch

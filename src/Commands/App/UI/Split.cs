@@ -325,7 +325,6 @@ namespace ZalraRel.Commands.App.UI
 
                 Element level = new FilteredElementCollector(doc).OfClass(typeof(Level)).First();
 
-                List<Tuple<FamilyInstance, double>> famss = new List<Tuple<FamilyInstance, double>>();
 
 
 
