@@ -469,10 +469,10 @@ namespace ZalraRel.Commands
         /// <param name="element"></param>
         static void GetParameterValues(Element element)
         {
-            // EL_NominalCurrent is stored as a double and rescaled by 3000 / fts before it is
-            // compared as text with the amperes list; for a stored value of 9.84251968503937 the
-            // result is 3000.
-            double fts = 9.84251968503937;
+            // EL_NominalCurrent is stored as a double and rescaled by 3000 / threeMetresInFeet
+            // before it is compared as text with the amperes list; for a stored value of
+            // 9.84251968503937 the result is 3000.
+            double threeMetresInFeet = 9.84251968503937;
             // CheckParCount counts how many of the seven line settings have been filled so far;
             // once all seven are found, further elements are skipped, so the first element that
             // holds a value wins.
@@ -522,11 +522,11 @@ namespace ZalraRel.Commands
                     // The converted current is kept only when its text form is in amperes, so a
                     // value whose ToString differs by format or rounding is dropped silently; an
                     // empty amperes list never matches.
-                    if (ListContains(amperes, (element.LookupParameter("EL_NominalCurrent").AsDouble() * 3000 / fts).ToString()))
+                    if (ListContains(amperes, (element.LookupParameter("EL_NominalCurrent").AsDouble() * 3000 / threeMetresInFeet).ToString()))
                     {
                         if (EL_NominalCurrent.Length.Equals(0))
                         {
-                            EL_NominalCurrent = (element.LookupParameter("EL_NominalCurrent").AsDouble() * 3000 / fts).ToString();
+                            EL_NominalCurrent = (element.LookupParameter("EL_NominalCurrent").AsDouble() * 3000 / threeMetresInFeet).ToString();
                             CheckParCount++;
                         }
                     }

@@ -19,10 +19,10 @@ namespace ZalraRel.Forms
         Document doc;
         Autodesk.Revit.ApplicationServices.Application app;
         /// <summary>
-        /// This is a scale factor, not a tray width. width / 3000 equals 1/304.8, which turns
-        /// millimetres into Revit's internal feet; for example, 100 becomes about 0.328.
+        /// 3000 mm in Revit's internal feet: threeMetresInFeet / 3000 equals 1/304.8, which turns
+        /// millimetres into feet; for example, 100 becomes about 0.328.
         /// </summary>
-        double width = 9.84251968503937;
+        double threeMetresInFeet = 9.84251968503937;
 
         IList<Reference> eleList;
 
@@ -211,32 +211,31 @@ namespace ZalraRel.Forms
 
         }
         /// <summary>
-        /// fir, sec and thre are height, width and thickness in millimetres; height goes to the
-        /// depth parameter.
+        /// Height, width and thickness are in millimetres; height goes to the depth parameter.
         /// </summary>
-        private void kontrol(Document doc, CableTray instance, double fir, double sec, double thre)
+        private void kontrol(Document doc, CableTray instance, double height, double width, double thickness)
         {
             Parameter Depth_Size = instance.get_Parameter(BuiltInParameter.RBS_CABLETRAY_DEPTH_PARAM);
             Parameter Width_Size = instance.get_Parameter(BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM);
             Parameter Thickness = instance.LookupParameter("Thickness");
 
-            Depth_Size.Set(fir * width / 3000);
-            Width_Size.Set(sec * width / 3000);
-            Thickness.Set(thre * width / 3000);
+            Depth_Size.Set(height * threeMetresInFeet / 3000);
+            Width_Size.Set(width * threeMetresInFeet / 3000);
+            Thickness.Set(thickness * threeMetresInFeet / 3000);
         }
         /// <summary>
         /// Only depth and width are set on fittings; thickness is ignored, and a missing parameter
         /// is silently skipped.
         /// </summary>
-        private void kontrol(Document doc, FamilyInstance instance, double fir, double sec, double thre)
+        private void kontrol(Document doc, FamilyInstance instance, double height, double width, double thickness)
         {
             try
             {
                 Parameter Depth_Size = instance.LookupParameter("EL_CableTrayDepth");
                 Parameter Width_Size = instance.LookupParameter("EL_CableTrayWidth");
 
-                Depth_Size.Set(fir * width / 3000);
-                Width_Size.Set(sec * width / 3000);
+                Depth_Size.Set(height * threeMetresInFeet / 3000);
+                Width_Size.Set(width * threeMetresInFeet / 3000);
             }
             catch (Exception)
             {

@@ -15,9 +15,9 @@ namespace ZalraRel.Forms
     public class EditEventLine : IExternalEventHandler
     {
         /// <summary>
-        /// Scale factor as in EditEvent: value * width / 3000 turns millimetres into feet.
+        /// 3000 mm in feet, as in EditEvent: value * threeMetresInFeet / 3000 turns millimetres into feet.
         /// </summary>
-        double width = 9.84251968503937;
+        double threeMetresInFeet = 9.84251968503937;
 
         public void Execute(UIApplication ap)
         {
@@ -57,7 +57,7 @@ namespace ZalraRel.Forms
         {
             if (parameter != null && millimetres != "")
             {
-                parameter.Set(Convert.ToDouble(millimetres) * width / 3000);
+                parameter.Set(Convert.ToDouble(millimetres) * threeMetresInFeet / 3000);
             }
         }
 

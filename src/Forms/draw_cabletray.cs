@@ -27,10 +27,10 @@ namespace ZalraRel.Forms
         Autodesk.Revit.ApplicationServices.Application app;
         readonly List<ElementId> _addedElementIds = new List<ElementId>();
         /// <summary>
-        /// Multiplier used with a divisor of 3000 to turn the selected width and height into
-        /// internal units; a size of 300 gives 300 * 9.8425 / 3000 = 0.98425.
+        /// 3000 mm in internal feet, used with a divisor of 3000 to turn the selected width and
+        /// height into internal units; a size of 300 gives 300 * 9.8425 / 3000 = 0.98425.
         /// </summary>
-        double width = 9.84251968503937;
+        double threeMetresInFeet = 9.84251968503937;
         List<FamilyInstance> newfittings;
         List<Autodesk.Revit.DB.Element> newducts = new List<Autodesk.Revit.DB.Element>();
 
@@ -191,8 +191,8 @@ namespace ZalraRel.Forms
                 RefElement.refEle = newCableTray;
                 // Tray placed from origin one foot along X on the first level found; width and
                 // height are then set from the selection.
-                newCableTray.get_Parameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM).Set(Convert.ToDouble(PROGRESS_OF_SELECTIONS.SelectedProduct_Width) * width  / 3000);
-                newCableTray.get_Parameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM).Set(Convert.ToDouble(PROGRESS_OF_SELECTIONS.SelectedProduct_Hight) * width/ 3000);
+                newCableTray.get_Parameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM).Set(Convert.ToDouble(PROGRESS_OF_SELECTIONS.SelectedProduct_Width) * threeMetresInFeet / 3000);
+                newCableTray.get_Parameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM).Set(Convert.ToDouble(PROGRESS_OF_SELECTIONS.SelectedProduct_Hight) * threeMetresInFeet / 3000);
                 uiDoc.Selection.SetElementIds(new List<ElementId>() { newCableTray.Id });
                 ZalraRel.Commands.Helper.flag = true;
                 tr1.Commit();

@@ -19,7 +19,7 @@ namespace ZalraRel.Commands.App.UI
     {
         UIDocument uiDoc;
         Document doc;
-        double width = 9.84251968503937;
+        double threeMetresInFeet = 9.84251968503937;
 
         List<Element> newducts = new List<Element>();
         List<FamilyInstance> newfittings;

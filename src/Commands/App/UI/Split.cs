@@ -27,7 +27,7 @@ namespace ZalraRel.Commands.App.UI
         /// 3000 mm expressed in Revit internal feet (3000 / 304.8 ≈ 9.8425 ft); every piece except
         /// a possible last remainder has exactly this length.
         /// </summary>
-        private double width = 3000 / 304.8;
+        private double pieceLength = 3000 / 304.8;
         private static double num6;
         private static double numb6Gec;
         private List<Element> newducts = new List<Element>();
@@ -385,7 +385,7 @@ namespace ZalraRel.Commands.App.UI
                 // Step vector of one piece length pointing from the first end connector towards
                 // the second; if the two origins coincide, Normalize has no direction to give and
                 // the pieces are not placed along the tray.
-                XYZ correctDirection = ElementInfo.connected.Origin.Subtract(trueOrigin2).Normalize().Multiply(width);
+                XYZ correctDirection = ElementInfo.connected.Origin.Subtract(trueOrigin2).Normalize().Multiply(pieceLength);
 
                 XYZ newDuctEnd1 = ElementInfo.myConnector.Origin;
                 XYZ newDuctOrigin = ElementInfo.myConnector.Origin;
@@ -393,7 +393,7 @@ namespace ZalraRel.Commands.App.UI
                 CableTray ducttt = null;
                 // Truncating division: 32.808 / 9.8425 ≈ 3.33 becomes 3 full pieces; a tray
                 // shorter than 3 m gives 0 and only the remainder piece below is created.
-                int lengthOfPipe = (int)(length / width);
+                int lengthOfPipe = (int)(length / pieceLength);
 
 
 
@@ -580,8 +580,8 @@ namespace ZalraRel.Commands.App.UI
 
                 // A remainder piece from the last full piece's end to the far connector is added
                 // whenever what is left is longer than Revit's shortest curve, so the pieces reach
-                // the original end; floating-point noise on a whole multiple of width is not.
-                if (length % width > app.ShortCurveTolerance)
+                // the original end; floating-point noise on a whole multiple of pieceLength is not.
+                if (length % pieceLength > app.ShortCurveTolerance)
                 {
                     ducttt = CableTray.Create(doc, cableTrayType.Id, newDuctEnd1, ElementInfo.connected.Origin, myBaseMEPSystemtype);
                     newDucts.Add(ducttt);
