@@ -14,8 +14,8 @@ namespace ZalraRel.Forms
     /// </summary>
     public class ColorForm : MaterialForm
     {
-        private ExternalEvent xx;
-        private UIApplication uu;
+        private ExternalEvent externalEvent;
+        private UIApplication uiapp;
         private System.ComponentModel.IContainer components;
         private VELVERENHeader velverenHeader1;
         private MaterialCard materialCard1;
@@ -27,10 +27,10 @@ namespace ZalraRel.Forms
         private MaterialButton colorButton;
         private MaterialButton defaultButton;
 
-        public ColorForm(ExternalEvent x, UIApplication u)
+        public ColorForm(ExternalEvent externalEvent, UIApplication uiapp)
         {
-            xx = x;
-            uu = u;
+            this.externalEvent = externalEvent;
+            this.uiapp = uiapp;
             InitializeComponent();
             MaterialSkinInitialize();
             rTextBox.Text = PROGRESS_OF_SELECTIONS.R_DEGER.ToString();
@@ -74,13 +74,13 @@ namespace ZalraRel.Forms
             }
             // Raise only queues the handler, so the choice is stored before it.
             ColorEvent.setDefault = false;
-            xx.Raise();
+            externalEvent.Raise();
         }
 
         private void defaultButton_Click(object sender, EventArgs e)
         {
             ColorEvent.setDefault = true;
-            xx.Raise();
+            externalEvent.Raise();
         }
 
         private void ColorForm_Shown(object sender, EventArgs e)

@@ -12,16 +12,16 @@ namespace ZalraRel.Forms
 {
     public partial class EditForm : MaterialForm
     {
-        ExternalEvent xx;
-        UIApplication uu;
+        ExternalEvent externalEvent;
+        UIApplication uiapp;
 
         /// <summary>
         /// Keeps the external event to raise on Edit; this form never edits the document itself.
         /// </summary>
-        public EditForm(ExternalEvent x, UIApplication u)
+        public EditForm(ExternalEvent externalEvent, UIApplication uiapp)
         {
-            this.xx = x;
-            this.uu = u;
+            this.externalEvent = externalEvent;
+            this.uiapp = uiapp;
 
             InitializeComponent();
             MaterialSkinInitialize();
@@ -69,7 +69,7 @@ namespace ZalraRel.Forms
             ChangeSizeToll.width = Convert.ToDouble(velverenCombobox2.Text, CultureInfo.InvariantCulture);
             ChangeSizeToll.tickhness = Convert.ToDouble(velverenCombobox3.Text, CultureInfo.InvariantCulture);
             // Raise only queues the handler, so the static values must be set before it.
-            xx.Raise();
+            externalEvent.Raise();
 
             this.Close();
         }

@@ -21,8 +21,8 @@ namespace ZalraRel.Forms
     /// </summary>
     public class EditSize : MaterialForm
     {
-        private ExternalEvent xx;
-        private UIApplication uu;
+        private ExternalEvent externalEvent;
+        private UIApplication uiapp;
         private System.ComponentModel.IContainer components;
         private VELVERENHeader velverenHeader1;
         private MaterialCard materialCard1;
@@ -30,11 +30,11 @@ namespace ZalraRel.Forms
         private MaterialLabel materialLabel1;
         private MaterialCard velverenPanel1;
 
-        public EditSize(ExternalEvent x, UIApplication u, List<string> list)
+        public EditSize(ExternalEvent externalEvent, UIApplication uiapp, List<string> list)
         {
             productNames = list;
-            xx = x;
-            uu = u;
+            this.externalEvent = externalEvent;
+            this.uiapp = uiapp;
             InitializeComponent();
             MaterialSkinInitialize();
 
@@ -272,7 +272,7 @@ namespace ZalraRel.Forms
                 SelectedSizes.values.Add(tempList);
             }
 
-            xx.Raise();
+            externalEvent.Raise();
             Close();
         }
 

@@ -34,8 +34,8 @@ namespace ZalraRel.Forms
         private MaterialLabel materialLabel2;
         private MaterialButton placeSupportsBtn;
 
-        private ExternalEvent xx;
-        private UIApplication u;
+        private ExternalEvent externalEvent;
+        private UIApplication uiapp;
         private UIDocument uidoc = null;
         private Document doc = null;
 
@@ -46,10 +46,10 @@ namespace ZalraRel.Forms
         /// Order matters here: ownerForm must be set before InitialzeItems, and
         /// referenceDataGridView before GenerateCheckBoxes.
         /// </summary>
-        public LineSelectionForm(ExternalEvent e, UIApplication a, UIDocument UIdocument, Document _doc, System.Windows.Forms.Form OwnerForm, DataGridView dataGridView)
+        public LineSelectionForm(ExternalEvent externalEvent, UIApplication uiapp, UIDocument UIdocument, Document _doc, System.Windows.Forms.Form OwnerForm, DataGridView dataGridView)
         {
-            xx =e;
-            u = a;
+            this.externalEvent = externalEvent;
+            this.uiapp = uiapp;
             uidoc = UIdocument;
             doc = _doc;
             ownerForm = OwnerForm;
@@ -170,7 +170,7 @@ namespace ZalraRel.Forms
 
         private void placeSupportsBtn_Click_1(object sender, EventArgs e)
         {
-            xx.Raise();
+            externalEvent.Raise();
             // Hidden rather than closed, so the form and its checkbox states are kept.
             activeForm.Hide();
         }

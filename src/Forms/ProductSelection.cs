@@ -17,11 +17,11 @@ namespace ZalraRel.Forms
 {
 	public class ProductSelection : MaterialForm
 	{
-		private ExternalEvent x;
+		private ExternalEvent externalEvent;
 
-		private UIApplication u;
+		private UIApplication uiapp;
 
-		private Autodesk.Revit.DB.Document d;
+		private Autodesk.Revit.DB.Document doc;
 
 		/// <summary>
 		/// The cards of this window only, in the order they were created.
@@ -70,11 +70,11 @@ namespace ZalraRel.Forms
 
 		private MaterialRadioButton velverenRadioButton1;
 
-		public ProductSelection(ExternalEvent ee, UIApplication a)
+		public ProductSelection(ExternalEvent externalEvent, UIApplication uiapp)
 		{
-			x = ee;
-			u = a;
-			d = u.ActiveUIDocument.Document;
+			this.externalEvent = externalEvent;
+			this.uiapp = uiapp;
+			doc = uiapp.ActiveUIDocument.Document;
 			InitializeComponent();
 			MaterialSkinInitialize();
 			// Order matters. The data must load before cards are built, and cards must exist
@@ -445,7 +445,7 @@ namespace ZalraRel.Forms
 				PROGRESS_OF_SELECTIONS.LineName = textBox2.Text;
 				// Only the group name after the last '|' is passed on.
 				App.selectedproduct = PROGRESS_OF_SELECTIONS.selected_panel.AccessibleName.Split('|').Last();
-				x.Raise();
+				externalEvent.Raise();
 				Close();
 			}
 		}

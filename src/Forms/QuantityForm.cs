@@ -22,8 +22,8 @@ namespace ZalraRel.Forms
     public class QuantityForm : MaterialForm
     {
         public static QuantityForm activeForm;
-        private ExternalEvent xx;
-        private UIApplication u;
+        private ExternalEvent externalEvent;
+        private UIApplication uiapp;
         private UIDocument uidoc;
         private Document doc;
         private System.ComponentModel.IContainer components;
@@ -37,10 +37,10 @@ namespace ZalraRel.Forms
         private MaterialButton excelBtn;
         private MaterialButton offerBtn;
 
-        public QuantityForm(ExternalEvent e, UIApplication a, UIDocument UIdocument, Document _doc)
+        public QuantityForm(ExternalEvent externalEvent, UIApplication uiapp, UIDocument UIdocument, Document _doc)
         {
-            xx = e;
-            u = a;
+            this.externalEvent = externalEvent;
+            this.uiapp = uiapp;
             uidoc = UIdocument;
             doc = _doc;
             InitializeComponent();
@@ -69,7 +69,7 @@ namespace ZalraRel.Forms
         {
             QuantityListFormItems.InsertCase = insertCase;
             Hide();
-            xx.Raise();
+            externalEvent.Raise();
         }
 
         private void addPickedBtn_Click(object sender, EventArgs e)

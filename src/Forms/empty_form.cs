@@ -14,13 +14,13 @@ namespace ZalraRel.Forms
     /// </summary>
     public class empty_form : System.Windows.Forms.Form
     {
-        private ExternalEvent x;
-        private UIApplication u;
+        private ExternalEvent externalEvent;
+        private UIApplication uiapp;
         private System.ComponentModel.IContainer components;
 
-        public empty_form(ExternalEvent e, UIApplication a, ExternalCommandData commandData)
+        public empty_form(ExternalEvent externalEvent, UIApplication uiapp, ExternalCommandData commandData)
         {
-            x = e; u = a;
+            this.externalEvent = externalEvent; this.uiapp = uiapp;
             // Stored before the event is raised so the handler can reach it through CombData.
             CombData.commandData_2 = commandData;
             InitializeComponent();
@@ -29,7 +29,7 @@ namespace ZalraRel.Forms
         private void empty_form_Load_1(object sender, System.EventArgs e)
         {
             // Raise only queues the handler; Revit runs it later, outside this call.
-            x.Raise();
+            externalEvent.Raise();
             Close();
         }
 
