@@ -124,37 +124,37 @@ namespace ZalraRel.Forms
 			pictureBox.Location = new Point(15, 15);
 			pictureBox.BackgroundImageLayout = ImageLayout.Zoom;
 			pictureBox.BorderStyle = BorderStyle.FixedSingle;
-			pictureBox.BackgroundImage = (Image)InterfacePictures.InterfaceWebRequest(picture_url);
+			pictureBox.BackgroundImage = InterfacePictures.InterfaceWebRequest(picture_url);
 			pictureBox.BringToFront();
 			pictureBox.MouseClick += SelectCard;
 			panel.Controls.Add(pictureBox);
 			panel.Refresh();
-			MaterialLabel materialLabel = new MaterialLabel();
-			materialLabel.Name = "GroupName";
-			materialLabel.AccessibleName = material_type_id + "|" + productName;
-			materialLabel.AccessibleDescription = cabletray_type_id;
-			materialLabel.AccessibleDefaultActionDescription = service_Type_id + "|" + cards.Count().ToString();
-			materialLabel.Tag = long_Description;
-			materialLabel.Text = productName;
-			materialLabel.ForeColor = Color.Gray;
-			materialLabel.Location = new Point(235, 20);
-			materialLabel.Font = new Font("Roboto Light", 25f, FontStyle.Bold);
-			materialLabel.Size = new Size(300, 50);
-			materialLabel.MouseClick += SelectCard;
-			MaterialLabel materialLabel2 = new MaterialLabel();
-			materialLabel2.Name = "SmallDescription";
-			materialLabel2.AccessibleName = material_type_id + "|" + productName;
-			materialLabel2.AccessibleDescription = cabletray_type_id;
-			materialLabel2.AccessibleDefaultActionDescription = service_Type_id + "|" + cards.Count().ToString();
-			materialLabel2.Tag = long_Description;
-			materialLabel2.Text = small_desscription;
-			materialLabel2.ForeColor = Color.Gray;
-			materialLabel2.Location = new Point(244, 80);
-			materialLabel2.Font = new Font("Roboto Light", 12f);
-			materialLabel2.Size = new Size(300, 35);
-			materialLabel2.MouseClick += SelectCard;
-			panel.Controls.Add(materialLabel);
-			panel.Controls.Add(materialLabel2);
+			MaterialLabel groupNameLabel = new MaterialLabel();
+			groupNameLabel.Name = "GroupName";
+			groupNameLabel.AccessibleName = material_type_id + "|" + productName;
+			groupNameLabel.AccessibleDescription = cabletray_type_id;
+			groupNameLabel.AccessibleDefaultActionDescription = service_Type_id + "|" + cards.Count().ToString();
+			groupNameLabel.Tag = long_Description;
+			groupNameLabel.Text = productName;
+			groupNameLabel.ForeColor = Color.Gray;
+			groupNameLabel.Location = new Point(235, 20);
+			groupNameLabel.Font = new Font("Roboto Light", 25f, FontStyle.Bold);
+			groupNameLabel.Size = new Size(300, 50);
+			groupNameLabel.MouseClick += SelectCard;
+			MaterialLabel smallDescriptionLabel = new MaterialLabel();
+			smallDescriptionLabel.Name = "SmallDescription";
+			smallDescriptionLabel.AccessibleName = material_type_id + "|" + productName;
+			smallDescriptionLabel.AccessibleDescription = cabletray_type_id;
+			smallDescriptionLabel.AccessibleDefaultActionDescription = service_Type_id + "|" + cards.Count().ToString();
+			smallDescriptionLabel.Tag = long_Description;
+			smallDescriptionLabel.Text = small_desscription;
+			smallDescriptionLabel.ForeColor = Color.Gray;
+			smallDescriptionLabel.Location = new Point(244, 80);
+			smallDescriptionLabel.Font = new Font("Roboto Light", 12f);
+			smallDescriptionLabel.Size = new Size(300, 35);
+			smallDescriptionLabel.MouseClick += SelectCard;
+			panel.Controls.Add(groupNameLabel);
+			panel.Controls.Add(smallDescriptionLabel);
 			panel.Refresh();
 			velverenPanel1.Controls.Add(panel);
 			velverenPanel1.Refresh();
@@ -163,7 +163,7 @@ namespace ZalraRel.Forms
 
 		private void SelectCard(object sender, MouseEventArgs e)
 		{
-			int num = 0;
+			int found = 0;
 			if (sender is Panel)
 			{
 				Panel panel = sender as Panel;
@@ -183,17 +183,17 @@ namespace ZalraRel.Forms
 					if (pictureBox != null)
 					{
 						pictureBox1.BackgroundImage = pictureBox.BackgroundImage;
-						num++;
+						found++;
 					}
 					MaterialLabel materialLabel = control as MaterialLabel;
 					if (materialLabel != null && materialLabel.Name.Equals("GroupName"))
 					{
 						velverenLabel5.Text = materialLabel.Text;
-						num++;
+						found++;
 					}
 					// Stops once both the picture and the GroupName label are found. The
 					// SmallDescription label is skipped by the name check.
-					if (num.Equals(2))
+					if (found.Equals(2))
 					{
 						break;
 					}
@@ -204,96 +204,96 @@ namespace ZalraRel.Forms
 			}
 			else if (sender is PictureBox)
 			{
-				foreach (Panel card2 in cards)
+				foreach (Panel card in cards)
 				{
-					if (card2.BackColor.Equals(Color.Pink))
+					if (card.BackColor.Equals(Color.Pink))
 					{
-						card2.BackColor = Color.FromArgb(192, 255, 192);
+						card.BackColor = Color.FromArgb(192, 255, 192);
 					}
 				}
 				// A click on a child finds its card by the index suffix rather than by Parent.
-				string text = ((PictureBox)sender).AccessibleDefaultActionDescription.Split('|').Last().ToString();
-				Panel panel2 = null;
-				int num2 = 0;
-				while (num2 < cards.Count())
+				string cardIndex = ((PictureBox)sender).AccessibleDefaultActionDescription.Split('|').Last().ToString();
+				Panel panel = null;
+				int index = 0;
+				while (index < cards.Count())
 				{
-					if (!num2.ToString().Equals(text))
+					if (!index.ToString().Equals(cardIndex))
 					{
-						num2++;
+						index++;
 						continue;
 					}
-					panel2 = cards[num2];
+					panel = cards[index];
 					break;
 				}
-				panel2.BackColor = Color.Pink;
-				foreach (Control control2 in panel2.Controls)
+				panel.BackColor = Color.Pink;
+				foreach (Control control in panel.Controls)
 				{
-					PictureBox pictureBox2 = control2 as PictureBox;
-					if (pictureBox2 != null)
+					PictureBox pictureBox = control as PictureBox;
+					if (pictureBox != null)
 					{
-						pictureBox1.BackgroundImage = pictureBox2.BackgroundImage;
-						num++;
+						pictureBox1.BackgroundImage = pictureBox.BackgroundImage;
+						found++;
 					}
-					MaterialLabel materialLabel2 = control2 as MaterialLabel;
-					if (materialLabel2 != null && materialLabel2.Name.Equals("GroupName"))
+					MaterialLabel materialLabel = control as MaterialLabel;
+					if (materialLabel != null && materialLabel.Name.Equals("GroupName"))
 					{
-						velverenLabel5.Text = materialLabel2.Text;
-						num++;
+						velverenLabel5.Text = materialLabel.Text;
+						found++;
 					}
-					if (num.Equals(2))
+					if (found.Equals(2))
 					{
 						break;
 					}
 				}
-				textBox1.Text = panel2.Tag.ToString();
-				SetDimesionProperties(panel2.AccessibleName.Split('|').Last());
-				PROGRESS_OF_SELECTIONS.selected_panel = panel2;
+				textBox1.Text = panel.Tag.ToString();
+				SetDimesionProperties(panel.AccessibleName.Split('|').Last());
+				PROGRESS_OF_SELECTIONS.selected_panel = panel;
 			}
 			else if (sender is MaterialLabel)
 			{
-				foreach (Panel card3 in cards)
+				foreach (Panel card in cards)
 				{
-					if (card3.BackColor.Equals(Color.Pink))
+					if (card.BackColor.Equals(Color.Pink))
 					{
-						card3.BackColor = Color.FromArgb(192, 255, 192);
+						card.BackColor = Color.FromArgb(192, 255, 192);
 					}
 				}
-				string text2 = ((MaterialLabel)sender).AccessibleDefaultActionDescription.Split('|').Last().ToString();
-				Panel panel3 = null;
-				int num2 = 0;
-				while (num2 < cards.Count())
+				string cardIndex = ((MaterialLabel)sender).AccessibleDefaultActionDescription.Split('|').Last().ToString();
+				Panel panel = null;
+				int index = 0;
+				while (index < cards.Count())
 				{
-					if (!num2.ToString().Equals(text2))
+					if (!index.ToString().Equals(cardIndex))
 					{
-						num2++;
+						index++;
 						continue;
 					}
-					panel3 = cards[num2];
+					panel = cards[index];
 					break;
 				}
-				panel3.BackColor = Color.Pink;
-				foreach (Control control3 in panel3.Controls)
+				panel.BackColor = Color.Pink;
+				foreach (Control control in panel.Controls)
 				{
-					PictureBox pictureBox3 = control3 as PictureBox;
-					if (pictureBox3 != null)
+					PictureBox pictureBox = control as PictureBox;
+					if (pictureBox != null)
 					{
-						pictureBox1.BackgroundImage = pictureBox3.BackgroundImage;
-						num++;
+						pictureBox1.BackgroundImage = pictureBox.BackgroundImage;
+						found++;
 					}
-					MaterialLabel materialLabel3 = control3 as MaterialLabel;
-					if (materialLabel3 != null && materialLabel3.Name.Equals("GroupName"))
+					MaterialLabel materialLabel = control as MaterialLabel;
+					if (materialLabel != null && materialLabel.Name.Equals("GroupName"))
 					{
-						velverenLabel5.Text = materialLabel3.Text;
-						num++;
+						velverenLabel5.Text = materialLabel.Text;
+						found++;
 					}
-					if (num.Equals(2))
+					if (found.Equals(2))
 					{
 						break;
 					}
 				}
-				textBox1.Text = panel3.Tag.ToString();
-				SetDimesionProperties(panel3.AccessibleName.Split('|').Last());
-				PROGRESS_OF_SELECTIONS.selected_panel = panel3;
+				textBox1.Text = panel.Tag.ToString();
+				SetDimesionProperties(panel.AccessibleName.Split('|').Last());
+				PROGRESS_OF_SELECTIONS.selected_panel = panel;
 			}
 			// SetDimesionProperties has just refilled these boxes. Index 0 needs at least one
 			// dimension row for the group, or setting it throws.
@@ -304,7 +304,7 @@ namespace ZalraRel.Forms
 
 		private void InsertValuesIntoComboBoxes(MaterialComboBox velveRenCombobox, JObject jobject, string key)
 		{
-			foreach (JToken item in (IEnumerable<JToken>)jobject[key])
+			foreach (JToken item in jobject[key])
 			{
 				velveRenCombobox.Items.Add(item["name"].ToString());
 			}
@@ -320,65 +320,65 @@ namespace ZalraRel.Forms
 			// Dimension rows are keyed without the "E-LINE " prefix and without any hyphen, e.g.
 			// "E-LINE UKS" becomes "UKS" and "E-LINE A-B" becomes "AB".
 			string groupname = product_group_name.Replace("E-LINE ", "").Replace("-", "");
-			List<string> list = new List<string>();
-			List<string> list2 = new List<string>();
-			List<string> list3 = new List<string>();
-			foreach (JToken item in (IEnumerable<JToken>)ImportantJsons.dimensions["CableTray_PlugIn_Dimensions"])
+			List<string> heights = new List<string>();
+			List<string> widths = new List<string>();
+			List<string> thicknesses = new List<string>();
+			foreach (JToken item in ImportantJsons.dimensions["CableTray_PlugIn_Dimensions"])
 			{
 				if (item["name"].ToString().Equals(groupname))
 				{
 					// Duplicates are removed as raw strings before parsing, so "2" and "2.0" would
 					// both survive as separate items.
-					if (!list.Contains(item["H"].ToString()))
+					if (!heights.Contains(item["H"].ToString()))
 					{
-						list.Add(item["H"].ToString());
+						heights.Add(item["H"].ToString());
 					}
-					if (!list2.Contains(item["A"].ToString()))
+					if (!widths.Contains(item["A"].ToString()))
 					{
-						list2.Add(item["A"].ToString());
+						widths.Add(item["A"].ToString());
 					}
-					if (!list3.Contains(item["T"].ToString()))
+					if (!thicknesses.Contains(item["T"].ToString()))
 					{
-						list3.Add(item["T"].ToString());
+						thicknesses.Add(item["T"].ToString());
 					}
 				}
 			}
 			// Sorting is numeric, not textual, so 50 comes before 100. int.Parse throws if H or A
 			// is not a whole number.
-			IOrderedEnumerable<int> orderedEnumerable = from n in list.Select((string n) => int.Parse(n))
+			IOrderedEnumerable<int> sortedHeights = from n in heights.Select((string n) => int.Parse(n))
 				orderby n
 				select n;
-			IOrderedEnumerable<int> orderedEnumerable2 = from n in list2.Select((string n) => int.Parse(n))
+			IOrderedEnumerable<int> sortedWidths = from n in widths.Select((string n) => int.Parse(n))
 				orderby n
 				select n;
 			// The tables write thickness with a dot, so parsing and the later ToString use the
 			// invariant culture.
-			IOrderedEnumerable<double> orderedEnumerable3 = from n in list3.Select((string n) => double.Parse(n, CultureInfo.InvariantCulture))
+			IOrderedEnumerable<double> sortedThicknesses = from n in thicknesses.Select((string n) => double.Parse(n, CultureInfo.InvariantCulture))
 				orderby n
 				select n;
-			foreach (int item2 in orderedEnumerable)
+			foreach (int height in sortedHeights)
 			{
-				velverenCombobox4.Items.Add(item2.ToString());
+				velverenCombobox4.Items.Add(height.ToString());
 			}
-			foreach (int item3 in orderedEnumerable2)
+			foreach (int width in sortedWidths)
 			{
-				velverenCombobox5.Items.Add(item3.ToString());
+				velverenCombobox5.Items.Add(width.ToString());
 			}
-			foreach (double item4 in orderedEnumerable3)
+			foreach (double thickness in sortedThicknesses)
 			{
-				velverenCombobox6.Items.Add(item4.ToString(CultureInfo.InvariantCulture));
+				velverenCombobox6.Items.Add(thickness.ToString(CultureInfo.InvariantCulture));
 			}
 		}
 
 		private void getandCreateCards()
 		{
-			int num = 0;
-			foreach (JToken item in (IEnumerable<JToken>)ImportantJsons.product_groups["CableTray_PlugIn_Product_Groups"])
+			int locationY = 0;
+			foreach (JToken item in ImportantJsons.product_groups["CableTray_PlugIn_Product_Groups"])
 			{
-				CreateCard(0, num, item["picture_Url"].ToString(), item["product_group_name"].ToString(), item["small_Description"].ToString(), item["long_Description"].ToString(), item["material_type_id"].ToString(), item["cabletray_type_id"].ToString(), item["service_type_id"].ToString());
+				CreateCard(0, locationY, item["picture_Url"].ToString(), item["product_group_name"].ToString(), item["small_Description"].ToString(), item["long_Description"].ToString(), item["material_type_id"].ToString(), item["cabletray_type_id"].ToString(), item["service_type_id"].ToString());
 				// Cards are 150 px high, so a 155 px step leaves a 5 px gap. The third card sits
 				// at y = 310.
-				num += 155;
+				locationY += 155;
 			}
 		}
 
@@ -394,14 +394,14 @@ namespace ZalraRel.Forms
 			// matches id "1". A card stays enabled only when all three ids match. While the
 			// constructor is still filling later boxes, their index is -1, giving 0, so nothing
 			// matches until the last box is set.
-			List<string> list = ImportantJsons.product_groups["CableTray_PlugIn_Product_Groups"].Where((JToken item) => item["material_type_id"].ToString() == selectedIndices[0].ToString() && item["cabletray_type_id"].ToString() == selectedIndices[1].ToString() && item["service_type_id"].ToString() == selectedIndices[2].ToString()).Select((JToken item) => item["product_group_name"].ToString())
+			List<string> groupNames = ImportantJsons.product_groups["CableTray_PlugIn_Product_Groups"].Where((JToken item) => item["material_type_id"].ToString() == selectedIndices[0].ToString() && item["cabletray_type_id"].ToString() == selectedIndices[1].ToString() && item["service_type_id"].ToString() == selectedIndices[2].ToString()).Select((JToken item) => item["product_group_name"].ToString())
 				.ToList();
 			foreach (Panel card in cards)
 			{
 				// Light green marks an enabled card. SelectCard restores the previous pink
 				// (selected) card to this colour.
-				bool flag2 = (card.Enabled = list.Contains(card.AccessibleName.Split('|').Last()));
-				card.BackColor = (flag2 ? Color.FromArgb(192, 255, 192) : Color.WhiteSmoke);
+				bool enabled = (card.Enabled = groupNames.Contains(card.AccessibleName.Split('|').Last()));
+				card.BackColor = (enabled ? Color.FromArgb(192, 255, 192) : Color.WhiteSmoke);
 			}
 			// Emptying the group label makes SelectionControl reject CREATE until a card is picked
 			// again.
