@@ -44,16 +44,16 @@ namespace ZalraRel.Commands.App.UI
         /// </summary>
         private string CheckItemLenght(string input)
         {
-            string plm = string.Empty;
+            string result = string.Empty;
             if (input.Contains(@"\r\n"))
             {
-                plm = input.Replace(@"\r\n", Environment.NewLine);
+                result = input.Replace(@"\r\n", Environment.NewLine);
             }
             else
             {
-                plm = input.ToString();
+                result = input;
             }
-            return plm;
+            return result;
         }
 
         public void CreateI()
@@ -301,7 +301,7 @@ namespace ZalraRel.Commands.App.UI
         /// </summary>
         void ComponentManager_UIElementActivated(object sender, UIElementActivatedEventArgs e)
         {
-            if ((object)e != null && (object)e.Item != null && e.Item.Id != null)
+            if (e != null && e.Item != null && e.Item.Id != null)
             {
                 try
                 {
@@ -340,8 +340,8 @@ namespace ZalraRel.Commands.App.UI
                 var form_counter = System.Windows.Forms.Application.OpenForms.OfType<EditForm>().Count();
 
 
-                NameController2 nm = new NameController2();
-                List<string> cableExistingList = nm.CableNames();
+                NameController2 nameController2 = new NameController2();
+                List<string> cableExistingList = nameController2.CableNames();
 
 
                 if (Helper.Query_of_User() == "1")
@@ -391,15 +391,14 @@ namespace ZalraRel.Commands.App.UI
                                 concatAll.AddRange(EditSizeValues.instances);
 
 
-                                NameController nmm = new NameController(cableExistingList, doc);
-                                EditSize _editsize = new EditSize(ExternalEvent.Create(new EditEventLine()), uiapp, nmm.FindName(concatAll));
+                                NameController nameController = new NameController(cableExistingList, doc);
+                                EditSize _editsize = new EditSize(ExternalEvent.Create(new EditEventLine()), uiapp, nameController.FindName(concatAll));
                                 _editsize.Show();
 
-                                var uiAppRevIt = commandData.Application;
                                 // A second window is opened along with the editor, each with its
                                 // own external event, because changes to the model from a modeless
                                 // window have to be made through an ExternalEvent.
-                                new empty_form(ExternalEvent.Create(new ExHandlerGenericForm()), uiAppRevIt, commandData).Show();
+                                new empty_form(ExternalEvent.Create(new ExHandlerGenericForm()), uiapp, commandData).Show();
                             #endregion
                             }
                             else
@@ -438,8 +437,8 @@ namespace ZalraRel.Commands.App.UI
                     var frm = Helper.IsFormOpen("LoginForm");
                     if (frm is null)
                     {
-                        LoginForm EKL = new LoginForm();
-                        EKL.Show();
+                        LoginForm log = new LoginForm();
+                        log.Show();
                     }
                     else
                     {
