@@ -40,7 +40,7 @@ namespace ZalraRel.Forms
             uiDoc = ap.ActiveUIDocument;
             app = ap.Application;
             doc = uiDoc.Document;
-            string ftp_Excels = ZalraRel.Commands.PlugIn_Info.Server_Url + "/cabletray/structures/documents/excels/LookUpTables.zip";
+            string lookUpTablesUrl = ZalraRel.Commands.PlugIn_Info.Server_Url + "/cabletray/structures/documents/excels/LookUpTables.zip";
             string localPath = ZalraRel.Commands.App.UI.Files.Addin_path + "Excel" + Path.DirectorySeparatorChar;
             string path = ZalraRel.Commands.App.UI.Files.Addin_path + "Excel";
             // Listed before any download below, so the count reflects the folder as it was on
@@ -48,7 +48,7 @@ namespace ZalraRel.Forms
             List<string> items = Directory.GetFiles(path).ToList();
             if (File.Exists(localPath + "LookUpTables.zip") == false)
             {
-                DownladExcels(ftp_Excels, localPath);
+                DownladExcels(lookUpTablesUrl, localPath);
 
             }
             // A single file is taken to mean only the zip is present without its extracted tables,
@@ -56,7 +56,7 @@ namespace ZalraRel.Forms
             if (items.Count.Equals(1))
             {
                 ZalraRel.Commands.Helper.ClearDirectory(path);
-                DownladExcels(ftp_Excels, localPath);
+                DownladExcels(lookUpTablesUrl, localPath);
             }
 
             // Helper.flag is set after a tray is created, so the server date check runs only until
@@ -66,7 +66,7 @@ namespace ZalraRel.Forms
                 DateTime lastModified = DateTime.MinValue;
                 try
                 {
-                    WebRequest request = WebRequest.Create(ftp_Excels);
+                    WebRequest request = WebRequest.Create(lookUpTablesUrl);
                     request.Credentials = CredentialCache.DefaultCredentials;
                     // One second timeout; a slow or failed response keeps the local tables and
                     // the tray is still created.
@@ -93,7 +93,7 @@ namespace ZalraRel.Forms
                     File.Delete(localPath + "LookUpTables.zip");
                     try
                     {
-                        DowloadFile(ftp_Excels, localPath + "LookUpTables.zip", localPath);
+                        DowloadFile(lookUpTablesUrl, localPath + "LookUpTables.zip", localPath);
                         ZalraRel.Commands.LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, ZalraRel.Commands.Language.Query("Information"), ZalraRel.Commands.Language.Query("Please don't close Revit, product informations updating"),
                                    ZalraRel.Commands.Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
 
@@ -107,15 +107,15 @@ namespace ZalraRel.Forms
 
 
 
-                    // Every family in the model is tried; GetSymbol2 only edits those whose name
-                    // contains a table file's name.
-                    Element[] allcables = new FilteredElementCollector(document)
+                    // Every family in the model is tried; ImportSizeTable only edits those whose
+                    // name contains a table file's name.
+                    Element[] families = new FilteredElementCollector(document)
                  .OfClass(typeof(Family)).ToArray();
-                    for (int i = 0; i < allcables.Count(); i++)
+                    for (int i = 0; i < families.Count(); i++)
                     {
                         try
                         {
-                            GetSymbol2(document, localPath, allcables[i] as Family);
+                            ImportSizeTable(document, localPath, families[i] as Family);
                         }
                         catch (Exception ex)
                         {
@@ -140,18 +140,18 @@ namespace ZalraRel.Forms
                 {
                     try
                     {
-                        List<CableTrayType> components = new FilteredElementCollector(document).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ToList();
-                        if (i >= components.Count())
+                        List<CableTrayType> trayTypes = new FilteredElementCollector(document).OfClass(typeof(CableTrayType)).Cast<CableTrayType>().Where(a => a.Category.Id.Equals(new ElementId(BuiltInCategory.OST_CableTray))).ToList();
+                        if (i >= trayTypes.Count())
                         {
                             break;
                         }
-                        var k = components.ElementAtOrDefault(i);
+                        var trayType = trayTypes.ElementAtOrDefault(i);
 
-                        if (k == null)
+                        if (trayType == null)
                         {
                             break;
                         }
-                        var name = k.Name;
+                        var name = trayType.Name;
 
                         var namesplit1 = name.Split('-');
                         // Only names with exactly one hyphen are joined, e.g. "AB-12" becomes
@@ -163,7 +163,7 @@ namespace ZalraRel.Forms
 
                         if (name.Contains(PROGRESS_OF_SELECTIONS.selected_panel.AccessibleName.Split('|').Last().Replace("E-LINE ", "")))
                         {
-                            getTrayType = k;
+                            getTrayType = trayType;
                             PROGRESS_OF_SELECTIONS.SelectedProductName = name;
                             break;
 
@@ -237,7 +237,7 @@ namespace ZalraRel.Forms
         /// Imports the first table file whose name, without extension, occurs in the family name,
         /// then loads the edited family back into the document.
         /// </summary>
-        public void GetSymbol2(Document doc, string localPath, Family CurrentFamily)
+        public void ImportSizeTable(Document doc, string localPath, Family CurrentFamily)
         {
             foreach (var file in Directory.GetFiles(localPath))
             {
@@ -282,12 +282,12 @@ namespace ZalraRel.Forms
 
 
 
-        private void DownladExcels(string ftpWay, string localPath)
+        private void DownladExcels(string url, string localPath)
 
         {
             using (WebClient webClient = new WebClient())
             {
-                webClient.DownloadFile(ftpWay, localPath + "LookUpTables.zip");
+                webClient.DownloadFile(url, localPath + "LookUpTables.zip");
             }
             // ExtractToDirectory throws if any entry already exists in the folder, so stale tables
             // must be removed first.
@@ -296,12 +296,12 @@ namespace ZalraRel.Forms
         }
 
 
-        private void DowloadFile(string ftpUrl, string filePath, string extractPath)
+        private void DowloadFile(string url, string filePath, string extractPath)
         {
             using (WebClientWithTimeout webClient = new WebClientWithTimeout())
             {
                 webClient.Timeout = 10000;
-                webClient.DownloadFile(ftpUrl, filePath);
+                webClient.DownloadFile(url, filePath);
             }
             // Same extraction rule; Execute deletes the folder's files before calling this.
             ZipFile.ExtractToDirectory(filePath, extractPath);

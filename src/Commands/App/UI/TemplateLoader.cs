@@ -12,9 +12,9 @@ using System.Windows.Forms;
 {
     public static class TemplateLoader
     {
-         private static string ftpWay = PlugIn_Info.Server_Url + "/cabletray/files/revit_templates/Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip";
+         private static string templateUrl = PlugIn_Info.Server_Url + "/cabletray/files/revit_templates/Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip";
          private static string localPath = Files.Addin_path;
-         private static string ftpWay2 = PlugIn_Info.Server_Url + "/cabletray/structures/documents/excels/LookUpTables.zip";
+         private static string lookUpTablesUrl = PlugIn_Info.Server_Url + "/cabletray/structures/documents/excels/LookUpTables.zip";
          private static string excelpath = Files.Addin_path + "Excel" + System.IO.Path.DirectorySeparatorChar;
          private static string firstPath = Files.Addin_path;
 
@@ -50,12 +50,12 @@ using System.Windows.Forms;
                 if (!System.IO.File.Exists(excelpath + "LookUpTables.zip"))
                 {
                     ClearDirectory(excelpath);
-                    DownladExcels(ftpWay2, excelpath);
+                    DownladExcels(lookUpTablesUrl, excelpath);
                 }
 
                 if (!System.IO.File.Exists(localPath + "Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip"))
                 {
-                    DownladTemplate(ftpWay, localPath, ZalraRel.App.revitversion);
+                    DownladTemplate(templateUrl, localPath, ZalraRel.App.revitversion);
                 }
 
                 CheckNewTemplate();
@@ -70,7 +70,7 @@ using System.Windows.Forms;
         {
             try
             {
-                request = WebRequest.Create(ftpWay);
+                request = WebRequest.Create(templateUrl);
                 request.Credentials = CredentialCache.DefaultCredentials;
                 request.Timeout = 2000;
                 WebResponse response = request.GetResponse();
@@ -84,7 +84,7 @@ using System.Windows.Forms;
                 {
                     System.IO.File.Delete(localPath + "Cable Trays_Template_" + ZalraRel.App.revitversion + ".rte");
                     System.IO.File.Delete(localPath + "Cable Trays_Template_" + ZalraRel.App.revitversion + ".zip");
-                    DownladTemplate(ftpWay, localPath, ZalraRel.App.revitversion);
+                    DownladTemplate(templateUrl, localPath, ZalraRel.App.revitversion);
                 }
 
 
@@ -95,19 +95,19 @@ using System.Windows.Forms;
 
             }
         }
-        private static void DownladExcels(string ftpWay, string localPath)
+        private static void DownladExcels(string url, string localPath)
         {
             using (WebClient r = new WebClient())
             {
-                r.DownloadFile(ftpWay, localPath + "LookUpTables.zip");
+                r.DownloadFile(url, localPath + "LookUpTables.zip");
             }
             ZipFile.ExtractToDirectory(localPath + "LookUpTables.zip", localPath);
         }
-        private static void DownladTemplate(string ftpWay, string localPath, string revitVersion)
+        private static void DownladTemplate(string url, string localPath, string revitVersion)
         {
             using (WebClient r = new WebClient())
             {
-                r.DownloadFile(ftpWay, localPath + "Cable Trays_Template_" + revitVersion + ".zip");
+                r.DownloadFile(url, localPath + "Cable Trays_Template_" + revitVersion + ".zip");
             }
             ZipFile.ExtractToDirectory(localPath + "Cable Trays_Template_" + revitVersion + ".zip", localPath);
 
