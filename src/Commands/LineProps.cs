@@ -39,7 +39,7 @@ namespace ZalraRel.Commands
         /// <returns></returns>
         public static string ParameterControlledValue(Element element, string parameterName, int parameterTypeNumber)
         {
-            string paramName = string.Empty;
+            string paramValue = string.Empty;
             // Type 1 reads as string, 2 as integer, 3 as double; any other number returns an empty
             // string.
             if (parameterTypeNumber.Equals(1))
@@ -49,21 +49,21 @@ namespace ZalraRel.Commands
                     // The name is first looked up through Language.Query; if that throws, or the
                     // parameter is missing, the raw name is tried. A missing parameter on the raw
                     // name also throws and the exception reaches the caller.
-                    paramName = element.LookupParameter(Language.Query(parameterName)).AsString();
+                    paramValue = element.LookupParameter(Language.Query(parameterName)).AsString();
                 }
                 catch (Exception)
                 {
-                    paramName = element.LookupParameter(parameterName).AsString();
+                    paramValue = element.LookupParameter(parameterName).AsString();
                 }
             } else if (parameterTypeNumber.Equals(2))
             {
                 try
                 {
-                    paramName = element.LookupParameter(Language.Query(parameterName)).AsInteger().ToString();
+                    paramValue = element.LookupParameter(Language.Query(parameterName)).AsInteger().ToString();
                 }
                 catch (Exception)
                 {
-                    paramName = element.LookupParameter(parameterName).AsInteger().ToString();
+                    paramValue = element.LookupParameter(parameterName).AsInteger().ToString();
                 }
             } else if (parameterTypeNumber.Equals(3))
             {
@@ -71,14 +71,14 @@ namespace ZalraRel.Commands
                 {
                     // The double is formatted with the current culture, so the decimal separator
                     // depends on the user's settings.
-                    paramName = element.LookupParameter(Language.Query(parameterName)).AsDouble().ToString();
+                    paramValue = element.LookupParameter(Language.Query(parameterName)).AsDouble().ToString();
                 }
                 catch (Exception)
                 {
-                    paramName = element.LookupParameter(parameterName).AsDouble().ToString();
+                    paramValue = element.LookupParameter(parameterName).AsDouble().ToString();
                 }
             }
-            return paramName;
+            return paramValue;
         }
 
         /// <summary>

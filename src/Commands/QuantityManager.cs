@@ -316,7 +316,7 @@ namespace ZalraRel.Commands
         }
         private void SentRequest()
         {
-            string loginParams = "key=API_KEY_PLACEHOLDER" +
+            string parameters = "key=API_KEY_PLACEHOLDER" +
                 "&email=" + WebUtility.UrlEncode(ZalraRel.App.Client_Name) +
                 "&columnContents=" + WebUtility.UrlEncode(columnContent) +
                 "&rowContents=" + WebUtility.UrlEncode(rowContent) +
@@ -325,15 +325,15 @@ namespace ZalraRel.Commands
                 "&supportColumnContent=" + WebUtility.UrlEncode(supportColumnContent) +
                 "&supportRowContents=" + WebUtility.UrlEncode(supportRowContent);
 
-            string rt = Helper.Sorgu(host, loginParams);
+            string answer = Helper.Sorgu(host, parameters);
             if (forOffer)
             {
-                MaterialSnackBar snackbar = new MaterialSnackBar(rt, 3000);
+                MaterialSnackBar snackbar = new MaterialSnackBar(answer, 3000);
                 snackbar.Show(materialForm);
 
                 return;
             }
-            RedirectFile(rt);
+            RedirectFile(answer);
         }
         private void RedirectFile(string fileUrl)
         {

@@ -222,29 +222,29 @@ namespace ZalraRel.Forms
                                     .Select(g => new { g.Key, count = g.Count() })
                                     .OrderByDescending(a => a.count)
                                     .Select(a => new { sayı = a.Key, count = a.count });
-                var ttt = new List<string> { };
+                var thicknesses = new List<string> { };
                 foreach (var w in kazanan)
                 {
-                    ttt.Add(w.sayı);
+                    thicknesses.Add(w.sayı);
                 }
 
                 var tempVar = "";
-                for (int i = 0; i < ttt.Count; i++)
+                for (int i = 0; i < thicknesses.Count; i++)
                 {
-                    for (int j = i + 1; j < ttt.Count; j++)
+                    for (int j = i + 1; j < thicknesses.Count; j++)
                     {
                         // Parsed as double with the current culture, because thickness may be
                         // fractional.
-                        if (Convert.ToDouble(ttt[j]) < Convert.ToDouble(ttt[i]))
+                        if (Convert.ToDouble(thicknesses[j]) < Convert.ToDouble(thicknesses[i]))
                         {
-                            tempVar = ttt[i];
-                            ttt[i] = ttt[j];
-                            ttt[j] = tempVar;
+                            tempVar = thicknesses[i];
+                            thicknesses[i] = thicknesses[j];
+                            thicknesses[j] = tempVar;
                         }
                     }
                 }
 
-                Thickness.Items.AddRange(ttt.ToArray());
+                Thickness.Items.AddRange(thicknesses.ToArray());
                 // Throws when nothing matched, and the catch below swallows it.
                 Thickness.SelectedIndex = 0;
             }

@@ -400,9 +400,9 @@ namespace ZalraRel.Forms
                                        .All(field => CellHasValue(row.Cells[field]));
 
                 // Checks whether the ProductType is not "Cable_Tray_Module"
-                bool isHorizontalBend = CellHasValue(row.Cells["ProductType"]) && row.Cells["ProductType"].Value.ToString() != "Cable_Tray_Module";
+                bool isNotModule = CellHasValue(row.Cells["ProductType"]) && row.Cells["ProductType"].Value.ToString() != "Cable_Tray_Module";
 
-                return requiredFields && isHorizontalBend;
+                return requiredFields && isNotModule;
             }
             catch (Exception)
             {
