@@ -115,7 +115,7 @@ namespace ZalraRel.Commands.App.UI
                                     pb.SetContextualHelp(contextualHelp);
                                     pb.ToolTip = Language.Query(item_["ToolTip"].ToString());
                                     pb.LongDescription = Language.Query(item_["LongDescription"].ToString());
-                                    panel.AddItem(pb as RibbonItemData);
+                                    panel.AddItem(pb);
                                     bool current_enable = false;
                                     if (item_["enable"].ToString().Equals("1"))
                                     {
@@ -168,7 +168,7 @@ namespace ZalraRel.Commands.App.UI
                                 pb.ToolTip = Language.Query(item_["ToolTip"].ToString());
                                 pb.LongDescription = Language.Query(item_["LongDescription"].ToString());
 
-                                PulldownButton psb = panel.AddItem(pb as RibbonItemData) as PulldownButton;
+                                PulldownButton psb = panel.AddItem(pb) as PulldownButton;
                                 // The full button list is scanned once for each pulldown, and
                                 // every entry whose "buttons_parent_id" equals this pulldown's
                                 // "id" becomes a child; an entry pointing to an id that no
