@@ -618,6 +618,15 @@ namespace ZalraRel.Commands
         }
 
         /// <summary>
+        /// The geometry inside a GeometryInstance; a top-level object that is no GeometryInstance,
+        /// such as the solid of a cut family instance, is searched as it is.
+        /// </summary>
+        static IEnumerable<GeometryObject> InstanceGeometry(GeometryObject geometryObject)
+        {
+            return (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject };
+        }
+
+        /// <summary>
         /// This method is getting the noutral direction of the element
         /// </summary>
         /// <param name="element"></param>
@@ -628,9 +637,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                // A top-level geometry object that is no GeometryInstance, such as the solid of a
-                // cut family instance, is searched as it is.
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
+                foreach (GeometryObject geometryObject2 in InstanceGeometry(geometryObject))
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -677,7 +684,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
+                foreach (GeometryObject geometryObject2 in InstanceGeometry(geometryObject))
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -711,7 +718,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
+                foreach (GeometryObject geometryObject2 in InstanceGeometry(geometryObject))
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -751,7 +758,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
+                foreach (GeometryObject geometryObject2 in InstanceGeometry(geometryObject))
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -789,7 +796,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
+                foreach (GeometryObject geometryObject2 in InstanceGeometry(geometryObject))
                 {
                     if (geometryObject2 is Solid)
                     {
@@ -823,7 +830,7 @@ namespace ZalraRel.Commands
             Options geometryOptions = new Options();
             foreach (GeometryObject geometryObject in element.get_Geometry(geometryOptions))
             {
-                foreach (GeometryObject geometryObject2 in (geometryObject as GeometryInstance)?.GetInstanceGeometry() ?? (IEnumerable<GeometryObject>)new[] { geometryObject })
+                foreach (GeometryObject geometryObject2 in InstanceGeometry(geometryObject))
                 {
                     if (geometryObject2 is Solid)
                     {
