@@ -170,9 +170,9 @@ namespace ZalraRel.Forms
                 // Only added family instances whose family name contains "REDUCTION" are kept.
                 foreach (ElementId a in e.GetAddedElementIds())
                 {
-                    if (doc.GetElement(a) is FamilyInstance && (doc.GetElement(a) as FamilyInstance).Symbol.FamilyName.Contains("REDUCTION"))
+                    if (doc.GetElement(a) is FamilyInstance instance && instance.Symbol.FamilyName.Contains("REDUCTION"))
                     {
-                        news.Add((doc.GetElement(a) as FamilyInstance));
+                        news.Add(instance);
                     }
 
                 }

@@ -15,7 +15,8 @@ namespace ZalraRel.Forms
     public class EditEventLine : IExternalEventHandler
     {
         /// <summary>
-        /// 3000 mm in feet, as in EditEvent: value * threeMetresInFeet / 3000 turns millimetres into feet.
+        /// 3000 mm in feet, as in EditEvent: value * threeMetresInFeet / 3000 turns millimetres
+        /// into feet.
         /// </summary>
         double threeMetresInFeet = 9.84251968503937;
 
